@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the sprite name for one coin pack.
+/// </summary>
+public class CoinPackConfig
+{
+    public string SpriteName;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Facebook.Unity 
+{
+    public delegate void HideUnityDelegate(bool isUnityShown);
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Controls when notifications are scheduled: first level and spacing in levels.
+/// </summary>
+[System.Serializable]
+public class NotificationSettings
+{
+    public int InitialLevel;
+    public int LevelsBetween;
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace TorroVel
+{
+
+    /// <summary>
+    /// Get takes def as the value of type T to fall back on. Put reports its outcome as a bool.
+    /// </summary>
+    public interface IPersistence
+    {
+        T Get<T>(string name, T def);
+
+        bool Put(string name, object pootis);
+
+        void PutWithException(string name, object pootis);
+
+        bool Remove(string name);
+
+        bool Contains(string name);
+
+        IList<string> Keys();
+
+    }
+
+}
