@@ -200,6 +200,7 @@ public class AdManager : Singleton<AdManager>
 	void RewardedVideoAvailabilityChangedEvent(bool available)
 	{
         Debug.Log("AdManager - Rewarded Video Availability Changed");
+        if (available) OnRewardedVideoLoaded?.Invoke();
     }
 
 	void RewardedVideoAdStartedEvent()

@@ -1,4 +1,3 @@
-using ZalviZo.Shapes;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using IxvoRa;
 using ZalviZo;
-using ZalviZo.UI;
 
 /// <summary>
 /// Tracks the swipe the player is making over the letter grid, checks it against the level's words
@@ -82,6 +81,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                 break;
         }
     }
+    public void OnEventReceived(EventTypes.TileEvents flag) { }
 
     /// <summary>
     /// Handles the pointer entering a tile during a drag. The swipe is kept as one straight or
@@ -975,7 +975,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
         {
             if(ZalviZo.Singleton<TutorialManager>.Instance.ActiveTutorial != null)
             {
-                if(ZalviZo.Singleton<TutorialManager>.Instance.ActiveTutorial.CompletionType == Renvonia.UI.BaseTutorialInfo.TutorialCompletionType.TILE)
+                if(ZalviZo.Singleton<TutorialManager>.Instance.ActiveTutorial.CompletionType == TutorialCompletionType.EnterWord)
                 {
                     ZalviZo.Singleton<TutorialManager>.Instance.HideCurrentTutorial();
                 }

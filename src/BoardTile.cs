@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using IxvoRa;
-using IxvoRa.EventTypes;
+using static IxvoRa.EventTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

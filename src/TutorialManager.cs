@@ -135,6 +135,9 @@ public class TutorialManager : Singleton<TutorialManager>
 				case m_useHintsLevelIndex:
 					ShowUseHints();
 					break;
+				case m_swipeOtherWordsLevelIndex:
+					ShowOtherWords();
+					break;
 
 				case m_overlappingWordsLevelIndex:
 					ShowOverlappingWords();
@@ -186,6 +189,9 @@ public class TutorialManager : Singleton<TutorialManager>
 
 				case m_useHintsNormalLevelIndex:
 					ShowUseHints();
+					break;
+				case m_swipeOtherWordsNormalLevelIndex:
+					ShowOtherWords();
 					break;
 
 				case m_overlappingWordsNormalLevelIndex:

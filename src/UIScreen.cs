@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using IxvoRa.EventTypes;
+using static IxvoRa.EventTypes;
 
 public enum ScreenTypes
 {
@@ -159,10 +159,11 @@ public class UIScreen : MonoBehaviour, IxvoRa.IGameEventReceiver<MaterialEvents,
 		}
 	}
 
+	void IxvoRa.IGameEventReceiver<MaterialEvents>.OnEventReceived(MaterialEvents flag) { }
 	void IxvoRa.IGameEventReceiver<MaterialEvents, Material>.OnEventReceived(MaterialEvents flag, Material payload)
 	{
 		// Only the game screen collects fade materials, and duplicates are refused.
-		if(flag == MaterialEvents.AddFadeMaterial && ScreenType == ScreenTypes.GameScreen)
+		if(flag == MaterialEvents.Created && ScreenType == ScreenTypes.GameScreen)
 		{
 			if(!m_animMaterial.Contains(payload))
 			{

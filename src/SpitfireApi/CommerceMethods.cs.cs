@@ -100,7 +100,7 @@ namespace SpitfireApi
         {
             // Sends the locally stored amount with the request, which assumes a wallet exists; the
             // constructor seeds one for every configured currency.
-            return _currencies.Contains(currencyId)
+            return _currencies.Any(currency => currency.Id == currencyId)
                 ? GetBalance(currencyId, (int) GetWallet(currencyId).amount)
                 : Promise<CommerceWallet>.Rejected(new Exception("[Commerce] No wallet for currencyId " + (int) currencyId));
         }

@@ -9,6 +9,7 @@ namespace TorroVel
     public interface IPersistence
     {
         T Get<T>(string name, T def);
+        T Get<T>(string name);
 
         bool Put(string name, object pootis);
 
