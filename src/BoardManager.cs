@@ -268,7 +268,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                             if (!tilesBetween.Contains(m_currentTile))
                                 tilesBetween.Add(m_currentTile);
 
-                            Direction swipeDir = GetDirectionFromTiles(m_pressedTiles[0], m_currentTile);
+                            swipeDir = GetDirectionFromTiles(m_pressedTiles[0], m_currentTile);
 
                             for (int i = 0; i < tilesBetween.Count; i++)
                             {
