@@ -6,7 +6,10 @@ set -euo pipefail
 cd "$(dirname "$0")"
 SAVES="${1:-saves}"
 PORT=5080
-dotnet build Game.slnx -v q -nologo >&2
+if ! build=$(dotnet build Game.slnx -v q -nologo 2>&1); then
+  echo "$build" >&2
+  exit 1
+fi
 mkdir -p "$SAVES"
 dotnet stubs/SpitfireServer/bin/Debug/net10.0/SpitfireServer.dll --port "$PORT" > "$SAVES/server.log" 2>&1 &
 SERVER=$!

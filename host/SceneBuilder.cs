@@ -188,8 +188,8 @@ namespace Host
             // Managers. The console comes first, so that it starts before the others log.
             Add<ConsoleWindow>(m, "m_openOnError", false, "m_logSize", 256, "m_backgroundTint", consoleTint);
             Add<AudioManager>(m, "m_audio", m.AddComponent<AudioSource>());
-            Add<SettingsManager>(m, "m_reviewSettings", new ReviewSettings { InitialLevel = 3, LevelsBetween = 3 },
-                "m_notificationSettings", new NotificationSettings { InitialLevel = 1, LevelsBetween = 3 },
+            Add<SettingsManager>(m, "m_reviewSettings", new ReviewSettings { InitialLevel = 2, LevelsBetween = 2 },
+                "m_notificationSettings", new NotificationSettings { InitialLevel = 3, LevelsBetween = 3 },
                 "m_interstitialSettings", new InterstitialSettings { LevelsBetween = 2, TimeBetween = 3 },
                 "m_forceDifficulty", false, "m_forcedDifficulty", DifficultyEnum.Normal);
             m.AddComponent<SaveGameManager>();

@@ -112,10 +112,10 @@ namespace Host
             return problem;
         }
 
-        /// <summary>A click on the active button called name, else on the IMGUI button drawn with that text.</summary>
+        /// <summary>A click on the button called name that the screen shows, else on the IMGUI button drawn with that text.</summary>
         private string Tap(string name)
         {
-            Button button = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name && b.gameObject.activeInHierarchy && b.enabled);
+            Button button = Reachable().OfType<Button>().LastOrDefault(b => b.name == name);
             if (button == null && !EngineHost.GuiLabels.Contains(name))
             {
                 return "no button called " + name;
@@ -147,13 +147,14 @@ namespace Host
                 return "swipe needs X1 Y1 X2 Y2";
             }
             int dx = n[2] - n[0], dy = n[3] - n[1], steps = Math.Max(Math.Abs(dx), Math.Abs(dy));
+            bool reachable = Reachable().Contains(Singleton<BoardLoader>.Instance.GetBoardManager);
             var path = new List<BoardTile>();
             for (int i = 0; i <= steps; i++)
             {
                 int x = n[0] + (int)Math.Round((double)dx * i / Math.Max(steps, 1), MidpointRounding.AwayFromZero);
                 int y = n[1] + (int)Math.Round((double)dy * i / Math.Max(steps, 1), MidpointRounding.AwayFromZero);
-                BoardTile tile = Singleton<BoardLoader>.Instance.Tiles.Find(t => t.XPos() == x && t.YPos() == y && t.gameObject.activeInHierarchy);
-                if (tile == null)
+                BoardTile tile = Singleton<BoardLoader>.Instance.Tiles.Find(t => t.XPos() == x && t.YPos() == y);
+                if (tile == null || !reachable)
                 {
                     return string.Format("no tile at {0} {1}", x, y);
                 }
@@ -183,7 +184,7 @@ namespace Host
             catch (Exception e)
             {
                 UnityEngine.Debug.LogException(e);
-                return "exception: " + e;
+                return "exception: " + e.GetType().Name + ": " + e.Message;
             }
         }
 
@@ -213,17 +214,27 @@ namespace Host
         public string Screen()
         {
             var text = new StringBuilder();
-            foreach (Transform screen in Children(Scene.Canvas.transform).Where(t => t.gameObject.activeSelf && t.GetComponent<UIScreen>() != null))
+            foreach (object shown in Shown())
             {
-                text.AppendLine("== " + screen.name + " ==");
-                var buttons = new List<string>();
-                foreach (Transform child in Children(screen))
+                if (shown is UIScreen screen)
                 {
-                    Walk(child, text, buttons);
+                    text.AppendLine("== " + screen.name + " ==");
                 }
-                if (buttons.Count > 0)
+                else if (shown is Text label)
                 {
-                    text.AppendLine("buttons: " + string.Join(" ", buttons));
+                    text.AppendLine(label.name + ": " + label.text);
+                }
+                else if (shown is BoardManager)
+                {
+                    Board(text);
+                }
+                else if (shown is string line)
+                {
+                    text.AppendLine(line);
+                }
+                else if (shown is List<Button> buttons && buttons.Count > 0)
+                {
+                    text.AppendLine("buttons: " + string.Join(" ", buttons.Select(ButtonText)));
                 }
             }
             text.AppendLine("banner: " + (Singleton<AdManager>.Instance.BannerShowing ? "shown" : "not shown"));
@@ -243,7 +254,36 @@ namespace Host
             return text.ToString();
         }
 
-        private void Walk(Transform t, StringBuilder text, List<string> buttons)
+        /// <summary>
+        /// What the player sees, in order: each shown screen, then its texts, the board (as its BoardManager), notes,
+        /// and the list of its buttons (each button also on its own). The game area slid off the screen hides its content.
+        /// </summary>
+        private List<object> Shown()
+        {
+            var shown = new List<object>();
+            foreach (Transform screen in Children(Scene.Canvas.transform).Where(t => t.gameObject.activeSelf && t.GetComponent<UIScreen>() != null))
+            {
+                shown.Add(screen.GetComponent<UIScreen>());
+                var buttons = new List<Button>();
+                foreach (Transform child in Children(screen))
+                {
+                    Walk(child, shown, buttons);
+                }
+                shown.AddRange(buttons);
+                shown.Add(buttons);
+            }
+            return shown;
+        }
+
+        /// <summary>What a press can reach: a shown popup covers the screens under it.</summary>
+        private List<object> Reachable()
+        {
+            List<object> shown = Shown();
+            int popup = shown.FindLastIndex(o => o is PopupScreen);
+            return popup < 0 ? shown : shown.GetRange(popup, shown.Count - popup);
+        }
+
+        private void Walk(Transform t, List<object> shown, List<Button> buttons)
         {
             GameObject go = t.gameObject;
             if (!go.activeSelf)
@@ -253,27 +293,27 @@ namespace Host
             Button button = go.GetComponent<Button>();
             if (button != null)
             {
-                buttons.Add(ButtonText(button));
+                buttons.Add(button);
                 return;
             }
             if (go.GetComponent<GameArea>() != null && ((RectTransform)t).anchoredPosition.y < -1f)
             {
-                text.AppendLine(go.name + ": hidden");
+                shown.Add(go.name + ": hidden");
                 return;
             }
             if (go.name == "BoardHolder")
             {
-                Board(text);
+                shown.Add(Singleton<BoardLoader>.Instance.GetBoardManager);
                 return;
             }
             Text label = go.GetComponent<Text>();
             if (label != null && label.enabled && label.text.Length > 0)
             {
-                text.AppendLine(go.name + ": " + label.text);
+                shown.Add(label);
             }
             foreach (Transform child in Children(t))
             {
-                Walk(child, text, buttons);
+                Walk(child, shown, buttons);
             }
         }
 

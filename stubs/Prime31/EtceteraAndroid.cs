@@ -30,7 +30,7 @@ namespace Prime31
         {
             int id = ++s_lastId;
             s_pending[id] = config;
-            EngineHost.RecordActivity(string.Format("notification scheduled #{0} in {1}s: {2}", id, config.secondsFromNow, config.title));
+            EngineHost.RecordActivity(string.Format("notification scheduled #{0} in {1}s: {2} - {3}", id, config.secondsFromNow, config.title, config.subtitle));
             return id;
         }
 

@@ -3,27 +3,10 @@ using UnityEngine;
 namespace SpitfireApi.Singleton
 {
     /// <summary>
-    /// A MonoBehaviour of which the scene holds one. Instance finds it, or creates it on a new
-    /// GameObject; a destroyed one is found or created again.
+    /// The SDK's name for the game's scene singleton: Instance finds the scene's one, or creates it
+    /// on a new GameObject; a destroyed one is found or created again.
     /// </summary>
-    public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+    public class Singleton<T> : ZalviZo.Singleton<T> where T : MonoBehaviour
     {
-        private static T _instance;
-
-        public static T Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = FindObjectOfType<T>();
-                    if (_instance == null)
-                    {
-                        _instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                    }
-                }
-                return _instance;
-            }
-        }
     }
 }
