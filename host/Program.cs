@@ -31,6 +31,10 @@ namespace Host
                     Console.WriteLine(session.Screen());
                 }
             }
+            if (!session.Quit)
+            {
+                session.Do("quit");
+            }
         }
 
         private static string ResourcesRoot()

@@ -97,6 +97,8 @@ namespace Host
                     }
                     break;
                 case "quit":
+                    // Unity writes PlayerPrefs as the app quits.
+                    PlayerPrefs.Save();
                     Quit = true;
                     return null;
                 default:

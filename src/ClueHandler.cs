@@ -433,16 +433,16 @@ public class ClueHandler : Singleton<ClueHandler>
         {
             // With more than one blank and a blank at either end, the end blanks are removed from
             // the picks. A single blank is always kept.
-            if (allBlanks.Count > 2 && allBlanks.Contains(0) && allBlanks.Contains((currentWord.Length * 2) - 1) || allBlanks.Count > 1 && (allBlanks.Contains(0) || allBlanks.Contains((currentWord.Length * 2) - 1)))
+            if (allBlanks.Count > 2 && allBlanks.Contains(0) && allBlanks.Contains((currentWord.Length * 2) - 2) || allBlanks.Count > 1 && (allBlanks.Contains(0) || allBlanks.Contains((currentWord.Length * 2) - 2)))
             {
                 if (allBlanks.Contains(0))
                 {
                     allBlanks.Remove(0);
                 }
 
-                if (allBlanks.Contains((currentWord.Length * 2) - 1))
+                if (allBlanks.Contains((currentWord.Length * 2) - 2))
                 {
-                    allBlanks.Remove((currentWord.Length * 2) - 1);
+                    allBlanks.Remove((currentWord.Length * 2) - 2);
                 }
             }
         }
