@@ -1,5 +1,6 @@
 // Stand-in for the game's backend server: starts it on 127.0.0.1 (port from --port N, default
-// 5080) and prints what it receives to standard output.
+// 5080), keeping its players and wallets in FILE across starts with --state FILE, and prints what
+// it receives to standard output.
 using System;
 using System.Threading;
 
@@ -15,7 +16,8 @@ namespace SpitfireServer
             {
                 port = int.Parse(args[index + 1]);
             }
-            Server server = new Server();
+            index = Array.IndexOf(args, "--state");
+            Server server = new Server(index >= 0 && index + 1 < args.Length ? args[index + 1] : null);
             server.Printed += line =>
             {
                 Console.WriteLine(line);

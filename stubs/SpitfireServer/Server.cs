@@ -1,5 +1,7 @@
 // Stand-in for the game's backend server (users, settings, products, wallets, events), run on
-// 127.0.0.1 so the game's backend SDK has something to talk to. State lives in memory only.
+// 127.0.0.1 so the game's backend SDK has something to talk to. The players (by id and by
+// device), the wallets and the verified transactions live in memory; with a state file they are
+// read from it at start and written to it after each request that changes them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +31,17 @@ namespace SpitfireServer
             public string FirebaseToken;
         }
 
+        /// <summary>
+        /// What the state file holds: the devices name their player by id.
+        /// </summary>
+        private class State
+        {
+            public List<User> Users = new List<User>();
+            public Dictionary<string, long> Devices = new Dictionary<string, long>();
+            public Dictionary<long, Dictionary<int, long>> Wallets = new Dictionary<long, Dictionary<int, long>>();
+            public HashSet<string> Transactions = new HashSet<string>();
+        }
+
         private class Refusal : Exception
         {
             public readonly int Status;
@@ -56,18 +69,37 @@ namespace SpitfireServer
         private readonly Dictionary<long, User> _users = new Dictionary<long, User>();
         private readonly Dictionary<long, Dictionary<int, long>> _wallets = new Dictionary<long, Dictionary<int, long>>();
         private readonly HashSet<string> _transactions = new HashSet<string>();
+        private readonly string _stateFile;
         private HttpListener _listener;
 
         /// <summary>
         /// Reads the catalogue, the settings and the exchange rates from the Data folder beside the
-        /// program.
+        /// program, and the state from stateFile when it is given and exists.
         /// </summary>
-        public Server()
+        public Server(string stateFile = null)
         {
             string data = Path.Combine(AppContext.BaseDirectory, "Data");
             _products = JObject.Parse(File.ReadAllText(Path.Combine(data, "products.json")));
             _settings = JObject.Parse(File.ReadAllText(Path.Combine(data, "settings.json")));
             _exchangeRates = JObject.Parse(File.ReadAllText(Path.Combine(data, "exchange_rates.json")));
+            _stateFile = stateFile;
+            if (_stateFile != null && File.Exists(_stateFile))
+            {
+                State state = JsonConvert.DeserializeObject<State>(File.ReadAllText(_stateFile));
+                foreach (User user in state.Users)
+                {
+                    _users[user.UserId] = user;
+                }
+                foreach (KeyValuePair<string, long> device in state.Devices)
+                {
+                    _usersByDevice[device.Key] = _users[device.Value];
+                }
+                foreach (KeyValuePair<long, Dictionary<int, long>> wallets in state.Wallets)
+                {
+                    _wallets[wallets.Key] = wallets.Value;
+                }
+                _transactions.UnionWith(state.Transactions);
+            }
         }
 
         /// <summary>
@@ -149,6 +181,26 @@ namespace SpitfireServer
             context.Response.Close();
         }
 
+        /// <summary>
+        /// Writes the state file, when there is one.
+        /// </summary>
+        private void SaveState()
+        {
+            if (_stateFile == null)
+            {
+                return;
+            }
+            State state = new State();
+            state.Users.AddRange(_users.Values);
+            foreach (KeyValuePair<string, User> device in _usersByDevice)
+            {
+                state.Devices[device.Key] = device.Value.UserId;
+            }
+            state.Wallets = _wallets;
+            state.Transactions = _transactions;
+            File.WriteAllText(_stateFile, JsonConvert.SerializeObject(state, Formatting.Indented));
+        }
+
         private JToken Answer(string request, JObject body, long userId)
         {
             switch (request)
@@ -204,6 +256,7 @@ namespace SpitfireServer
             user.Password = Guid.NewGuid().ToString("N");
             _users[user.UserId] = user;
             _usersByDevice[(string) body["deviceId"] ?? ""] = user;
+            SaveState();
             return UserJson(user);
         }
 
@@ -227,6 +280,7 @@ namespace SpitfireServer
             User user = GetUser((long?) body["userId"] ?? 0);
             user.DeviceToken = (string) body["deviceToken"];
             user.FirebaseToken = (string) body["firebaseToken"];
+            SaveState();
             return new JObject();
         }
 
@@ -304,6 +358,7 @@ namespace SpitfireServer
             if (!wallets.ContainsKey(currency))
             {
                 wallets[currency] = (long) body["amount"];
+                SaveState();
             }
             return WalletJson(wallets[currency]);
         }
@@ -326,6 +381,7 @@ namespace SpitfireServer
             }
             wallets[currency] -= cost;
             AddWalletAmount(wallets, product);
+            SaveState();
             return WalletJson(wallets[currency]);
         }
 
@@ -355,6 +411,7 @@ namespace SpitfireServer
             if (_transactions.Add(transactionId))
             {
                 AddWalletAmount(wallets, product);
+                SaveState();
             }
             int currency = (int) product["walletAmount"]["currency"];
             return WalletJson(wallets[currency]);
@@ -382,6 +439,7 @@ namespace SpitfireServer
             {
                 wallets[wallet.Key] = wallet.Value;
             }
+            SaveState();
             return WalletJson(wallets.Count > 0 ? wallets[wallets.Keys.Min()] : 0);
         }
 
