@@ -189,7 +189,7 @@ namespace Host
             Add<ConsoleWindow>(m, "m_openOnError", false, "m_logSize", 256, "m_backgroundTint", consoleTint);
             Add<AudioManager>(m, "m_audio", m.AddComponent<AudioSource>());
             Add<SettingsManager>(m, "m_reviewSettings", new ReviewSettings { InitialLevel = 2, LevelsBetween = 2 },
-                "m_notificationSettings", new NotificationSettings { InitialLevel = 3, LevelsBetween = 3 },
+                "m_notificationSettings", new NotificationSettings { InitialLevel = 5, LevelsBetween = 5 },
                 "m_interstitialSettings", new InterstitialSettings { LevelsBetween = 2, TimeBetween = 3 },
                 "m_forceDifficulty", false, "m_forcedDifficulty", DifficultyEnum.Normal);
             m.AddComponent<SaveGameManager>();

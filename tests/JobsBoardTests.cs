@@ -64,7 +64,8 @@ namespace Tests
             Assert.Equal("S _ _ O _", Line(screen, "Clue"));
             Assert.Contains("board 7x7", screen);
 
-            screen = Do(EasyLevels[1].Concat(new[] { "tap Continue" }).Concat(EasyLevels[2]).Concat(new[] { "tap Continue" }).Concat(EasyLevels[3]).ToArray());
+            // The level selector skips to level 9; after it, level 10 is the last.
+            screen = Do(new[] { "tap Home", "type 9", "tap LoadLevel" }.Concat(EasyLevels[8]).Concat(new[] { "tap Continue" }).Concat(EasyLevels[9]).ToArray());
             Assert.Equal("CONGRATULATIONS", Line(screen, "LevelComplete"));
             Assert.Equal("GAME COMPLETE!", Line(screen, "Complete"));
             Assert.Null(Line(screen, "Reward"));

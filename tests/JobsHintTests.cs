@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -60,14 +59,7 @@ namespace Tests
         [Fact]
         public void Job15_TutorialsShowAtTheirLevelsAndGoOnTheirActionForGood()
         {
-            Start(scene =>
-            {
-                Asks(scene, 1000, 1000);
-                List<LevelConfig> levels = Resources.Load<LevelOrder>("EasyLevels").Levels;
-                LevelOrder longer = ScriptableObject.CreateInstance<LevelOrder>();
-                longer.Levels = levels.Concat(levels).ToList();
-                Set<BoardProgressManager>(scene, "m_easyLevels", longer);
-            });
+            Start();
             string screen = Do("tap Play");
             Assert.Equal("Swipe across the letters to find the word of the clue", Line(screen, "TutorialText"));
             Assert.DoesNotContain("[Hint]", screen);
@@ -83,14 +75,25 @@ namespace Tests
             Assert.Equal("Stuck? Tap Hint to show a letter for 10 coins", Line(screen, "TutorialText"));
             Assert.DoesNotContain("TutorialText", Do("tap Hint"));
 
-            screen = Do("tap Home", "type 7", "tap LoadLevel");
+            screen = Do(EasyLevels[2].Concat(new[] { "tap Continue" }).ToArray());
+            Assert.Equal("Find the words in any order", Line(screen, "TutorialText"));
+            Assert.DoesNotContain("TutorialText", Do(EasyLevels[3][0]));
+
+            // Levels 5 and 6 open the rate and notification popups; level 7 has a video ready.
+            screen = Do(EasyLevels[3].Skip(1).Concat(new[] { "tap Continue", "tap Dismiss" }).Concat(EasyLevels[4])
+                .Concat(new[] { "tap Continue", "tap Dismiss" }).Concat(EasyLevels[5]).Concat(new[] { "tap Continue" }).ToArray());
             Assert.Equal("Watch a video for a free hint", Line(screen, "TutorialText"));
             Assert.DoesNotContain("TutorialText", Do("tap Close"));
 
-            foreach (string level in new[] { "1", "2", "3", "8" })
+            foreach (string level in new[] { "1", "2", "3", "4", "8" })
             {
                 Assert.DoesNotContain("TutorialText", Do("tap Home", "type " + level, "tap LoadLevel"));
             }
+
+            // Level 8 opened the rate popup again; level 10 follows level 9.
+            screen = Do(new[] { "tap Dismiss", "tap Home", "type 9", "tap LoadLevel" }.Concat(EasyLevels[8]).Concat(new[] { "tap Continue" }).ToArray());
+            Assert.Equal("Words can share their letters", Line(screen, "TutorialText"));
+            Assert.DoesNotContain("TutorialText", Do("tap Close"));
         }
     }
 }

@@ -52,20 +52,16 @@ namespace Tests
         [Fact]
         public void Job10_TheRatePopupSendsGoodRatingsToTheStoreAndBadOnesToSupport()
         {
-            Start(scene =>
-            {
-                Asks(scene, 1, 1000);
-                Set<TutorialManager>(scene, "m_tutorialsEnabled", false);
-            });
-            Assert.DoesNotContain("RateText", Do("tap Play"));
-            Assert.Contains("RateText", Level(0));
+            Start();
+            Assert.Contains("RateText", Do("type 5", "tap LoadLevel"));
             string screen = Do("tap Star2", "tap Confirm");
             Assert.Contains("open URL: mailto:support@wordsearch.example?subject=Word%20Search%20feedback", screen);
             Assert.DoesNotContain("== PopupScreen ==", screen);
             Assert.False(SaveGameManager.Instance.GetPlayerDidReviewGame());
 
-            Assert.DoesNotContain("RateText", Level(1));
-            Assert.Contains("RateText", Level(2));
+            // Two levels pass before it asks again: level 6 asks for notifications, level 7 shows the video-hint tutorial.
+            Assert.DoesNotContain("RateText", Level(4) + Do("tap Dismiss") + Level(5));
+            Assert.Contains("RateText", Do("tap Close") + Level(6));
             screen = Do("tap Star4", "tap Confirm");
             Assert.Contains("open URL: https://play.google.com/store/apps/details?id=com.example.wordsearch", screen);
             Assert.Contains("adjust: event rated4or5stars", screen);
@@ -76,22 +72,20 @@ namespace Tests
         [Fact]
         public void Job11_NotificationsAreAskedForToggledAndScheduledInTheBackground()
         {
-            Start(scene => Asks(scene, 1000, 1));
+            Start(scene => Set<SettingsManager>(scene, "m_reviewSettings", new ReviewSettings { InitialLevel = 1000 }));
             Assert.Contains("[Notifications icon=notifications_on]", Do("tap Notifications"));
             Assert.Contains("[Notifications icon=notifications_off]", Do("tap Notifications"));
 
-            Assert.DoesNotContain("NotificationText", Do("tap Play"));
-            Assert.Contains("NotificationText", Level(0));
-            Assert.DoesNotContain("== PopupScreen ==", Do("tap Dismiss"));
-            Assert.DoesNotContain("NotificationText", Level(1));
-            Assert.Contains("NotificationText", Level(2));
+            Assert.DoesNotContain("NotificationText", Do("type 5", "tap LoadLevel"));
+            Assert.Contains("NotificationText", Level(4));
             Assert.DoesNotContain("== PopupScreen ==", Do("tap Confirm"));
             Assert.True(NotificationManager.Instance.GetHasEnabledNotifications());
+            Assert.DoesNotContain("NotificationText", Level(5));
 
-            string[] scheduled = Do("swipe 1 1 4 1", "pause").Split('\n').Where(l => l.StartsWith("notification scheduled")).ToArray();
+            string[] scheduled = Do(EasyLevels[6][0], "pause").Split('\n').Where(l => l.StartsWith("notification scheduled")).ToArray();
             Assert.Equal(3, scheduled.Length);
             string word = scheduled[0].Substring(scheduled[0].IndexOf(" - ") + 3).Split(" is one of")[0];
-            Assert.Contains(word, new[] { "LEAF", "SEED", "WORM", "HOSE" });
+            Assert.Contains(word, new[] { "PILLOW", "LAMP", "CLOCK", "BLANKET" });
             Assert.All(scheduled, l => Assert.EndsWith(" - " + word + " is one of the words you’re searching for!", l));
             Assert.Equal(3, Do("resume").Split('\n').Count(l => l.StartsWith("notification cancelled")));
             Assert.Contains("[Notifications icon=notifications_on]", Do("tap Home"));

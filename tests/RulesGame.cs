@@ -107,18 +107,18 @@ namespace Tests
         [Fact]
         public void TheLastLevelOfTheListIsPlayed()
         {
-            Session session = m_fixture.Start(Rules.Saves(("Progress", 2)));
+            Session session = m_fixture.Start(Rules.Saves(("Progress", 8)));
 
             session.Do("tap Play");
 
-            Assert.Equal("Levels/easy_4", BoardProgressManager.Instance.GetCurrentLevel().ImageReference);
+            Assert.Equal("Levels/easy_10", BoardProgressManager.Instance.GetCurrentLevel().ImageReference);
             Assert.True(Rules.Active("GameScreen") && !Rules.Active("LevelCompleteScreen"));
         }
 
         [Fact]
         public void AfterTheLastLevelPlayShowsTheGameCompleteAndContinueStartsAgain()
         {
-            Session session = m_fixture.Start(Rules.Saves(("Progress", 3)));
+            Session session = m_fixture.Start(Rules.Saves(("Progress", 9)));
 
             session.Do("tap Play");
 
