@@ -54,6 +54,36 @@ namespace Tests
             Assert.Equal(player.userId.ToString(), Spitfire.Instance.QueueExecutor.UserId);
         }
 
+        [Fact]
+        public void AFailedLoginGoesNoFurtherThanTheFailure()
+        {
+            // Without the server every login fails.
+            var errors = new List<string>();
+            UnityEngine.Application.LogCallback log = (text, stack, type) => errors.Add(text);
+            UnityEngine.Application.logMessageReceived += log;
+            try
+            {
+                m_fixture.Start(withServer: false);
+            }
+            finally
+            {
+                UnityEngine.Application.logMessageReceived -= log;
+            }
+
+            Assert.DoesNotContain(errors, e => e.Contains("NullReferenceException"));
+        }
+
+        [Fact]
+        public void AStoredPlayerTheServerKeepsRejectingIsRetriedOnceWithoutRegistering()
+        {
+            var ghost = new SessionUser { userId = 999999, username = "ghost", password = "secret" };
+            // With manual registration nothing registers the device, so the server refuses every login.
+            m_fixture.Start(Rules.Saves(("player", ghost)), scene => UnityEngine.EngineHost.SetSerializedField(SpitfireConfig.Instance, "_registrationType", SpitfireConfig.LoginRegistrationType.Manual));
+
+            Assert.False(Spitfire.Instance.QueueExecutor.Busy);
+            Assert.Equal("ghost", Spitfire.Instance.Player.username);
+        }
+
         [Theory]
         [InlineData(-1, 50)]
         [InlineData(30, 30)]
@@ -155,6 +185,17 @@ namespace Tests
             // A store product that is no coin pack sends nothing.
             Assert.False(iap.PurchaseProduct(iap.GetCoinPack("coins_medium"), paid));
             Assert.False(Spitfire.Instance.QueueExecutor.Busy);
+        }
+
+        [Fact]
+        public void SettingsReadBeforePersistenceExistsAreNull()
+        {
+            var unwoken = new UnityEngine.GameObject("Spitfire");
+            unwoken.SetActive(false);
+            var common = new CommonMethods(unwoken.AddComponent<Spitfire>(), null, null);
+
+            Assert.Null(common.BannerCampaigns);
+            Assert.Null(common.AdConfig);
         }
 
         [Theory]

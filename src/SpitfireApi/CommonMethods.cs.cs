@@ -191,7 +191,7 @@ namespace SpitfireApi
 
         private Settings Settings
         {
-            get { return _spitfire.Persistence.Get<Settings>(ClientSettingsKey); }
+            get { return _spitfire.Persistence != null ? _spitfire.Persistence.Get<Settings>(ClientSettingsKey) : null; }
             set 
             { 
                 _spitfire.Persistence.Put(ClientSettingsKey, value);

@@ -134,7 +134,7 @@ namespace SpitfireApi
 #if UNITY_EDITOR
                         _instance = CreateInstance<SpitfireConfig>();
                         UnityEditor.AssetDatabase.CreateFolder(string.Format("Assets/{0}", ResourcesDir), SpitfireDir);
-                        UnityEditor.AssetDatabase.CreateAsset(_instance, assetPath);
+                        UnityEditor.AssetDatabase.CreateAsset(_instance, string.Format("Assets/{0}/{1}/{2}", ResourcesDir, SpitfireDir, assetPath));
                         UnityEditor.AssetDatabase.SaveAssets();
                         UnityEditor.AssetDatabase.Refresh();
                         UnityEditor.EditorGUIUtility.PingObject(_instance);

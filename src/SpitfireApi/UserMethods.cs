@@ -13,6 +13,7 @@ namespace SpitfireApi
     private readonly Spitfire _spitfire;
     private readonly UserRequests _userRequests;
     private bool _registrationRequired;
+    private bool _loginRetried;
     
     public event Action<SessionUser, LoginType> OnLogin;
     public event Action<Exception> OnLoginFailed;
@@ -77,15 +78,18 @@ namespace SpitfireApi
           Utils.LogError("UserMethods", error);
           TriggerOnLoginFailed(error);
           // An unknown username or wrong password clears the payer flag and restarts from device
-          // login, which can loop while the server keeps rejecting.
-          if (TorroVel.Utils.IsServerError(new Error(error.Message), "unknown username") ||
-              TorroVel.Utils.IsServerError(new Error(error.Message), "wrong password"))
+          // login, once until a login succeeds, so a server that keeps rejecting ends the retries.
+          if (!_loginRetried && (TorroVel.Utils.IsServerError(new Error(error.Message), "unknown username") ||
+              TorroVel.Utils.IsServerError(new Error(error.Message), "wrong password")))
           {
+            _loginRetried = true;
             UpdateUserData(new SessionUser());
             DeviceLogin();
           }
+          // Rethrown so the failed login does not go on to UpdateUserData and OnLogin.
+          throw error;
         })
-        .Then(loggedInUser => UpdateUserData(loggedInUser))
+        .Then(loggedInUser => { _loginRetried = false; UpdateUserData(loggedInUser); })
         .Done(loggedInUser => TriggerOnLogin(loggedInUser, LoginType.Davinci));
     }
 

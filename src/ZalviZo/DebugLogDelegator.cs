@@ -20,9 +20,10 @@ namespace ZalviZo
 
 		private void LogCallback(string condition, string stackTrace, LogType type)
 		{
-			if (this.OnLog != null)
+			System.Action<string, string, LogType> onLog = this.OnLog;
+			if (onLog != null)
 			{
-				this.OnLog(condition, stackTrace, type);
+				onLog(condition, stackTrace, type);
 			}
 		}
 	}

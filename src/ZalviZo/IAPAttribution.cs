@@ -59,7 +59,7 @@ namespace ZalviZo {
             //Report Purchase
             Debug.Log("[IAPAttribution] OnVerifiedPurchase - verified purchase " + product.metadata.localizedTitle);
             ReportVerifiedPurchase(iap);
-            m_inProgressIAPs.Remove(iap);
+            m_inProgressIAPs.RemoveAt(i--);
           }
           else
           {
@@ -125,8 +125,9 @@ namespace ZalviZo {
         iap = m_inProgressIAPs[i];
         if (iap.receiptData != null && iap.receiptData == receiptInfo)
         {
-          Debug.Log("[IAPAttribution] Failed purchase " + iap.offerType.metadata.localizedTitle);
-          m_inProgressIAPs.Remove(iap);
+          if (iap.offerType != null)
+            Debug.Log("[IAPAttribution] Failed purchase " + iap.offerType.metadata.localizedTitle);
+          m_inProgressIAPs.RemoveAt(i--);
         }
       }
     }
@@ -143,7 +144,7 @@ namespace ZalviZo {
         if (iap.offerType != null && iap.offerType.Equals(p))
         {
           Debug.Log("[IAPAttribution] Failed purchase " + iap.offerType.metadata.localizedTitle);
-          m_inProgressIAPs.Remove(iap);
+          m_inProgressIAPs.RemoveAt(i--);
         }
       }
     }
