@@ -176,9 +176,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("VideoHintUsed", tv);
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("VideoHintUsed:" + ClueHandler.Instance.GetCurrentWordClue());
 
-        // Video hints are also saved into the ordinary hint word list, not into the video hint
-        // list.
-        SaveGameManager.Instance.SetWordsUsedHints(ClueHandler.Instance.GetCurrentWordClue());
+        SaveGameManager.Instance.SetWordsUsedVideoHints(ClueHandler.Instance.GetCurrentWordClue());
         AttributionManager.Instance.PostUniqueEvent("VideoWatch");
     }
 

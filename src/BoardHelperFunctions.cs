@@ -211,7 +211,7 @@ public static partial class BoardHelperFunctions
                         // the diagonal. The match then restarts.
                         y--;
                         y -= i;
-                        x -= i;
+                        x += i;
 
                         charIndexFound = 0;
                         foundLetters = new bool[wordToFind.Length];
@@ -370,7 +370,7 @@ public static partial class BoardHelperFunctions
                     {
                         y++;
                         y += i;
-                        x -= i;
+                        x += i;
 
                         charIndexFound = 0;
                         foundLetters = new bool[wordToFind.Length];

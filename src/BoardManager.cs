@@ -34,6 +34,11 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     float m_lineRendererAlphaColor;
 
     /// <summary>
+    /// The word lines' running fade, stopped when the lines are shown or hidden again.
+    /// </summary>
+    Coroutine m_fadeLinesRoutine;
+
+    /// <summary>
     /// Tiles in the current swipe. Index 0 is the tile the swipe started on. The handlers below
     /// keep that tile in place while they trim or extend the rest of the list.
     /// </summary>
@@ -1252,6 +1257,11 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     /// </summary>
     public void ActivateGeneratedLines(bool active)
     {
+        if (m_fadeLinesRoutine != null)
+        {
+            StopCoroutine(m_fadeLinesRoutine);
+        }
+
         if(active)
         {
             for (int i = 0; i < m_createdLineRenderers.Count; i++)
@@ -1259,11 +1269,11 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                 m_createdLineRenderers[i].gameObject.SetActive(active);
             }
 
-            StartCoroutine(FadeGeneratedLines(0.0f, m_lineRendererAlphaColor));
+            m_fadeLinesRoutine = StartCoroutine(FadeGeneratedLines(0.0f, m_lineRendererAlphaColor));
         }
         else
         {
-            StartCoroutine(FadeGeneratedLines(m_lineRendererAlphaColor, 0.0f,
+            m_fadeLinesRoutine = StartCoroutine(FadeGeneratedLines(m_lineRendererAlphaColor, 0.0f,
                                               () =>
                                               {
                                                   for (int i = 0; i < m_createdLineRenderers.Count; i++)

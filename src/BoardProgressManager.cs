@@ -67,7 +67,10 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
 
             // The in-game screen is shown before the board is rebuilt so the new level appears on
             // it.
-            Singleton<ScreenManager>.Instance.ShowInGameScreen();
+            if (showInGameScreen)
+            {
+                Singleton<ScreenManager>.Instance.ShowInGameScreen();
+            }
 
             // This prevents the level index being set each time a user revisits a level
             if (m_levelIndex == savedLevelIndex)
@@ -244,7 +247,8 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
                 m_levels = m_normalLevels;
                 break;
             case DifficultyEnum.Hard:
-
+                // Hard has no level list of its own, so it plays the Normal list.
+                m_levels = m_normalLevels;
                 break;
             default:
                 // Any value outside the three handled cases is rejected.

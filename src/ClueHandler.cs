@@ -220,6 +220,12 @@ public class ClueHandler : Singleton<ClueHandler>
 			clue = m_wordAndCluesDictionary[m_boardWords[m_clueIndex]];
 		}
 
+		if (m_newClueRoutine != null)
+		{
+			StopCoroutine(m_newClueRoutine);
+			m_newClueRoutine = null;
+		}
+
 		m_newClueRoutine = PlayClueAnim(false, clue.ToUpper());
 		StartCoroutine(m_newClueRoutine);
 	}
@@ -236,7 +242,7 @@ public class ClueHandler : Singleton<ClueHandler>
 
         m_foundWords = foundWords;
 
-        if(m_boardWords.Count < m_clueIndex && m_boardWords.Count > 0)
+        if(m_boardWords.Count <= m_clueIndex && m_boardWords.Count > 0)
         {
             m_clueIndex = m_boardWords.Count - 1;
         }
@@ -256,7 +262,7 @@ public class ClueHandler : Singleton<ClueHandler>
 
 					m_clueFoundRoutine = PlayClueAnsweredAnim();
 
-					if(gameObject.activeSelf)
+					if(gameObject.activeInHierarchy)
 					{
 						StartCoroutine(m_clueFoundRoutine);
 					}
@@ -400,7 +406,7 @@ public class ClueHandler : Singleton<ClueHandler>
         {
             currentWord = (m_boardWords[m_clueIndex]).ToUpper();
         }
-        else
+        else if (m_boardWords.Count > 0)
         {
             // The index is past the list, so the clues are rebuilt from the current state without
             // saving. UpdateClues copies the dictionary first, so passing its own field is fine.

@@ -44,14 +44,14 @@ public class ConsoleWindow : Singleton<ConsoleWindow>
 
 	void Start()
 	{
-		// Messages logged after Awake subscribes but before this runs are dropped, because Log
+		// Messages logged after OnEnable subscribes but before this runs are dropped, because Log
 		// returns while m_line is null.
 		SetLogSize(m_logSize);
 	}
 
 	bool m_registered = false;
 
-	void Awake()
+	void OnEnable()
 	{
 		if (!m_registered)
 		{
@@ -187,17 +187,22 @@ public class ConsoleWindow : Singleton<ConsoleWindow>
 		}
 	}
 
+	/// <summary>
+	/// Log calls this on whichever thread logged, so the tint follows m_minimized in OnGUI, on the
+	/// main thread.
+	/// </summary>
 	private void ShowConsoleWindow(bool show)
 	{
 		m_minimized = !show;
-		if (m_backgroundTint != null)
-		{
-			m_backgroundTint.SetActive(show);
-		}
 	}
 
 	void OnGUI()
 	{
+		if (m_backgroundTint != null)
+		{
+			m_backgroundTint.SetActive(!m_minimized);
+		}
+
 		GUIStyle verticalStyle = new GUIStyle(GUI.skin.label);
 		verticalStyle.wordWrap = false;
 

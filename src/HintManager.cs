@@ -50,9 +50,16 @@ public class HintManager : MonoBehaviour
         };
     }
 
+    private void OnDisable()
+    {
+        // Disabling stops the hint animation, so it no longer holds back the hint button.
+        m_animRoutine = null;
+    }
+
     private void HintButtonClick()
     {
-        if (!ClueHandler.Instance.AllLettersOfClueShown())
+        // A tap while a hint animation runs is ignored, so a paid letter is never dropped.
+        if (m_animRoutine == null && !ClueHandler.Instance.AllLettersOfClueShown())
         {
             // PurchaseHint returns false when coins are short or no wallet is known, so no
             // animation plays then.
@@ -214,7 +221,6 @@ public class HintManager : MonoBehaviour
             m_hintAnim[m_hintAnimExpand.name].speed = 1;
             m_hintAnim.Play(m_hintAnimExpand.name);
         }
-
-
+        m_animRoutine = null;
     }
 }

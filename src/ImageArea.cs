@@ -111,7 +111,7 @@ public class ImageArea : MonoBehaviour
         m_Button.onClick.AddListener(ToggleState);
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         m_Button.onClick.RemoveListener(ToggleState);
     }

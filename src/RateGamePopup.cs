@@ -22,6 +22,12 @@ public class RateGamePopup : MonoBehaviour {
 		m_dismissButton.onClick.AddListener(DismissPopup);
 	}
 
+	private void OnEnable()
+	{
+		// The stars clear themselves on enable, so confirm waits for a new pick as well.
+		m_confirmButton.gameObject.SetActive(false);
+	}
+
 	public void SelectStarRating(int starRating)
 	{
 		m_starRating = starRating;
@@ -74,8 +80,11 @@ public class RateGamePopup : MonoBehaviour {
 	private void RateGame()
 	{
 		SaveGameManager.Instance.PlayerReviewedGame();
-		// The Android review URL is opened whatever the platform.
+#if UNITY_IOS
+		Application.OpenURL("itms-apps://itunes.apple.com/app/id" + m_iosAppId + "?action=write-review");
+#else
 		Application.OpenURL(m_androidReviewStoreURL);
+#endif
 		AnalyticsInterface.Instance.OnRateGame(m_starRating);
 		m_didRate = true;
 		DismissPopup();

@@ -163,7 +163,7 @@ public class SaveGameManager : Singleton<SaveGameManager>
 
 	/// <summary>
 	/// Only one board's clues are stored; saving a different board name replaces the name and the
-	/// clues.
+	/// clues, and drops the found words of the board before.
 	/// </summary>
 	public void SaveBoardClues(string boardName, Dictionary<string, string> wordAndCluesDictionary)
 	{
@@ -173,6 +173,7 @@ public class SaveGameManager : Singleton<SaveGameManager>
 			if (boardName != savedBoard)
 			{
 				Spitfire.Instance.Persistence.Put(BoardNameString, boardName);
+				Spitfire.Instance.Persistence.Remove(FoundWordsString);
 			}
 			Spitfire.Instance.Persistence.Put(BoardClueString, wordAndCluesDictionary);
 		}
@@ -207,8 +208,8 @@ public class SaveGameManager : Singleton<SaveGameManager>
 	}
 
 	/// <summary>
-	/// Shares the single board-name key with the clues, so saving words for a new board leaves the
-	/// old board's clues unmatched by name.
+	/// Shares the single board-name key with the clues, so saving words for a new board drops the
+	/// old board's clues.
 	/// </summary>
 	public void SaveWordsFound(string boardName, List<string> foundWords)
 	{
@@ -218,6 +219,7 @@ public class SaveGameManager : Singleton<SaveGameManager>
 			if (boardName != savedBoard)
 			{
 				Spitfire.Instance.Persistence.Put(BoardNameString, boardName);
+				Spitfire.Instance.Persistence.Remove(BoardClueString);
 			}
 			Spitfire.Instance.Persistence.Put(FoundWordsString, foundWords);
 		}

@@ -123,6 +123,11 @@ namespace Tests
             Assert.Equal("H _ _   _ O _", Line(screen, "Clue"));
             Assert.Equal("/6", Line(screen, "CluesToFind"));
 
+            // Hard has no levels of its own and plays the Normal ones.
+            SaveGameManager.Instance.SaveDifficultySetting(DifficultyEnum.Hard);
+            Start();
+            Assert.Equal("H _ _   _ O _", Line(Do("tap Play"), "Clue"));
+
             Start(scene =>
             {
                 Set<SettingsManager>(scene, "m_forceDifficulty", true);
@@ -157,6 +162,10 @@ namespace Tests
             Assert.Contains("== StartScreen ==", screen);
             Assert.DoesNotContain("== GameScreen ==", screen);
             Assert.Equal("1", Line(Do("tap Play"), "CluesFound"));
+
+            // The clue kept from before (CAKE, the third) is past the two words left when the board comes back.
+            Do("tap NextClue", Basket, Apple, "tap Home");
+            Assert.Equal("3", Line(Do("tap Play"), "CluesFound"));
         }
     }
 }

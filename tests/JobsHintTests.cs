@@ -21,6 +21,8 @@ namespace Tests
         {
             Start();
             Assert.Equal("B _ _ _ E _", Line(Do("tap Play", IceCream), "Clue"));
+            // A tap while the hint before it still plays is let go: it takes no coins.
+            UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>(true).Last(b => b.name == "Hint").onClick.Invoke();
             string screen = Do("tap Hint");
             string clue = Line(screen, "Clue");
             Assert.Equal(3, Blanks(clue));

@@ -61,7 +61,10 @@ namespace Tests
 
             // Two levels pass before it asks again: level 6 asks for notifications, level 7 shows the video-hint tutorial.
             Assert.DoesNotContain("RateText", Level(4) + Do("tap Dismiss") + Level(5));
-            Assert.Contains("RateText", Do("tap Close") + Level(6));
+            screen = Do("tap Close") + Level(6);
+            Assert.Contains("RateText", screen);
+            // The stars come back empty, and so does the choice: confirm waits for a star.
+            Assert.DoesNotContain("[Confirm]", screen);
             screen = Do("tap Star4", "tap Confirm");
             Assert.Contains("open URL: https://play.google.com/store/apps/details?id=com.example.wordsearch", screen);
             Assert.Contains("adjust: event rated4or5stars", screen);
@@ -74,6 +77,13 @@ namespace Tests
         {
             Start(scene => Set<SettingsManager>(scene, "m_reviewSettings", new ReviewSettings { InitialLevel = 1000 }));
             Assert.Contains("[Notifications icon=notifications_on]", Do("tap Notifications"));
+            // Before any board there is no word to remind of: pausing schedules nothing and throws nothing.
+            var thrown = new System.Collections.Generic.List<string>();
+            Application.LogCallback exceptions = (log, stack, type) => { if (type == LogType.Exception) thrown.Add(log); };
+            Application.logMessageReceived += exceptions;
+            Assert.DoesNotContain("notification scheduled", Do("pause", "resume"));
+            Application.logMessageReceived -= exceptions;
+            Assert.Empty(thrown);
             Assert.Contains("[Notifications icon=notifications_off]", Do("tap Notifications"));
 
             Assert.DoesNotContain("NotificationText", Do("type 5", "tap LoadLevel"));

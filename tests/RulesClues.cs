@@ -83,9 +83,12 @@ namespace Tests
             Assert.False(save.GetWordsFound(board, out words));
             Assert.Equal(matched, save.GetBoardClues(board, out clues));
 
-            // Words saved for another board take the board's place.
+            // Words saved for another board take the board's place, and clues another's: neither keeps the other's.
             save.SaveWordsFound("Levels/easy_2", new List<string> { "PIE" });
             Assert.False(save.GetBoardClues("Levels/easy_1", out clues));
+            Assert.False(save.GetBoardClues("Levels/easy_2", out clues));
+            save.SaveBoardClues("Levels/easy_3", new Dictionary<string, string> { { "TEA", "T _ _" } });
+            Assert.False(save.GetWordsFound("Levels/easy_3", out words));
         }
     }
 }
