@@ -20,7 +20,7 @@ public class CustomerServiceEmailManager : ZalviZo.Singleton<CustomerServiceEmai
 	private void CreateSupportEmail(bool isFeedback)
 	{
 		// get the customer service email
-		string subject = m_customerServiceEmail;
+		string emailAddress = m_customerServiceEmail;
 
 		// add user and device info to the body
 		string userInfo = string.Format( "U: {0} | C: {1}\n D: {2} | OS: {3}\n\n",
@@ -30,27 +30,27 @@ public class CustomerServiceEmailManager : ZalviZo.Singleton<CustomerServiceEmai
 			SystemInfo.operatingSystem);
 
 		// add the generic subject text, if any, and the generic body and escape the strings as necessary
-		string nonEscapedSubStr = string.Empty;
-		string nonEscapedBodyStr = string.Empty;
+		string escapedSubject = string.Empty;
+		string escapedBody = string.Empty;
 
 		if ( isFeedback )
 		{
 			// escape the strings with valid url characters
-			nonEscapedSubStr = EscapeString( m_feedbackSubjectText );
+			escapedSubject = EscapeString( m_feedbackSubjectText );
 			// Player info goes before the body text and is escaped with it, so its newlines
 			// survive in the URL.
-			nonEscapedBodyStr = EscapeString( userInfo + m_feedbackBodyText );
+			escapedBody = EscapeString( userInfo + m_feedbackBodyText );
 		}
 		else {
 			// escape the strings with valid url characters
-			nonEscapedSubStr = EscapeString( m_subjectText );
-			nonEscapedBodyStr = EscapeString( userInfo + m_bodyText );
+			escapedSubject = EscapeString( m_subjectText );
+			escapedBody = EscapeString( userInfo + m_bodyText );
 		}
 
 
 
 		// create the mailto call
-		Application.OpenURL( "mailto:" + subject + "?subject=" + nonEscapedSubStr + "&body=" + nonEscapedBodyStr );
+		Application.OpenURL( "mailto:" + emailAddress + "?subject=" + escapedSubject + "&body=" + escapedBody );
 	}
 
 	// wrapper to load from the settings menu
