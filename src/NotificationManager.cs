@@ -91,10 +91,10 @@ public class NotificationManager : Singleton<NotificationManager>
 
     public void ScheduleNotification(string notificationBody, string notificationTitle, DateTime notificationTime)
     {
-        TimeSpan date = notificationTime - DateTime.Now;
+        TimeSpan delay = notificationTime - DateTime.Now;
         // Delay is given in whole seconds plus one; a time already passed gives a zero or negative
         // delay.
-        AndroidNotificationConfiguration notificationConfig = new AndroidNotificationConfiguration((long)(date.TotalSeconds + 1), notificationTitle, notificationBody, notificationBody);
+        AndroidNotificationConfiguration notificationConfig = new AndroidNotificationConfiguration((long)(delay.TotalSeconds + 1), notificationTitle, notificationBody, notificationBody);
         int androidNotificationId = EtceteraAndroid.scheduleNotification(notificationConfig);
         UnityEngine.Debug.LogFormat("Scheduling notification for: {0}", notificationTime);
 
