@@ -123,8 +123,7 @@ public class SaveGameManager : Singleton<SaveGameManager>
 
 	public void ClearHintsUsedLevel()
 	{
-		int clear = 0;
-		Spitfire.Instance.Persistence.Put(HintsUsedLevelString, clear);
+		Spitfire.Instance.Persistence.Put(HintsUsedLevelString, 0);
 	}
 
 	public void SaveVideoHintUsed()
@@ -150,15 +149,14 @@ public class SaveGameManager : Singleton<SaveGameManager>
 
 	public int GetVideoHintsUsedLevel()
 	{
-		int VideoHintsUsedLevel = 0;
-		VideoHintsUsedLevel = Spitfire.Instance.Persistence.Get<int>(VideoHintsUsedLevelString, VideoHintsUsedLevel);
-		return VideoHintsUsedLevel;
+		int videoHintsUsedLevel = 0;
+		videoHintsUsedLevel = Spitfire.Instance.Persistence.Get<int>(VideoHintsUsedLevelString, videoHintsUsedLevel);
+		return videoHintsUsedLevel;
 	}
 
 	public void ClearVideoHintsUsedLevel()
 	{
-		int videoHintsUsedLevel = 0;
-		Spitfire.Instance.Persistence.Put(VideoHintsUsedLevelString, videoHintsUsedLevel);
+		Spitfire.Instance.Persistence.Put(VideoHintsUsedLevelString, 0);
 	}
 
 	/// <summary>
@@ -301,8 +299,7 @@ public class SaveGameManager : Singleton<SaveGameManager>
 
 	public void ClearWordsUsedHints()
 	{
-		List<string> clear = new List<string>();
-		Spitfire.Instance.Persistence.Put(WordsUsedHintsString, clear);
+		Spitfire.Instance.Persistence.Put(WordsUsedHintsString, new List<string>());
 	}
 
 	public List<string> GetWordsUsedVideoHints()
@@ -321,8 +318,7 @@ public class SaveGameManager : Singleton<SaveGameManager>
 
 	public void ClearWordsUsedVideoHints()
 	{
-		List<string> clear = new List<string>();
-		Spitfire.Instance.Persistence.Put(WordsUsedVideoHintsString, clear);
+		Spitfire.Instance.Persistence.Put(WordsUsedVideoHintsString, new List<string>());
 	}
 
 	public void SetLevelsSinceInterstitial(int levels)
