@@ -148,8 +148,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         // sinks carry the same context.
         AddEventDetails(ref tv, ref dict);
 
-        var word = ClueHandler.Instance.GetCurrentWordClue();
-        dict.Add("Word", word);
+        dict.Add("Word", ClueHandler.Instance.GetCurrentWordClue());
         Fabric.Answers.Answers.LogCustom("HintUsed", dict);
 
         tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWordClue());
@@ -167,8 +166,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
 
         AddEventDetails(ref tv, ref dict);
 
-        var word = ClueHandler.Instance.GetCurrentWordClue();
-        dict.Add("Word", word);
+        dict.Add("Word", ClueHandler.Instance.GetCurrentWordClue());
         Fabric.Answers.Answers.LogCustom("VideoHintUsed", dict);
 
         tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWordClue());
@@ -201,15 +199,15 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         // There may be no board (for example outside a level); in that case nothing is sent.
         if (boardManager != null)
         {
-            var completedwords = boardManager.GetCompletedWords();
+            var completedWords = boardManager.GetCompletedWords();
             var uncompletedWords = boardManager.GetUncompletedWords();
             var hintsUsedLevel = SaveGameManager.Instance.GetHintsUsedLevel();
             var videoHintsUsedLevel = SaveGameManager.Instance.GetVideoHintsUsedLevel();
 
             TrackVars tv = TrackVars.Create();
-            for (int i = 0; i < completedwords.Count; i++)
+            for (int i = 0; i < completedWords.Count; i++)
             {
-                tv.Add(CompletedWordsString + i, completedwords[i]);
+                tv.Add(CompletedWordsString + i, completedWords[i]);
             }
             for (int i = 0; i < uncompletedWords.Count; i++)
             {
@@ -230,15 +228,15 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         var boardManager = BoardLoader.Instance.GetBoardManager;
         if (boardManager != null)
         {
-            var completedwords = boardManager.GetCompletedWords();
+            var completedWords = boardManager.GetCompletedWords();
             var uncompletedWords = boardManager.GetUncompletedWords();
             var hintsUsedLevel = SaveGameManager.Instance.GetHintsUsedLevel();
             var videoHintsUsedLevel = SaveGameManager.Instance.GetVideoHintsUsedLevel();
 
             TrackVars tv = TrackVars.Create();
-            for (int i = 0; i < completedwords.Count; i++)
+            for (int i = 0; i < completedWords.Count; i++)
             {
-                tv.Add(CompletedWordsString + i, completedwords[i]);
+                tv.Add(CompletedWordsString + i, completedWords[i]);
             }
             for (int i = 0; i < uncompletedWords.Count; i++)
             {
