@@ -16,7 +16,7 @@ public class AdManager : Singleton<AdManager>
 
     public float LastVideoPlayingTime;
 
-	private bool _isLoaded;
+	private bool m_isInitialised;
     private bool IsAdsEnabled;
     private bool m_bannerShowing;
 	private bool m_bannerLoaded;
@@ -57,7 +57,7 @@ public class AdManager : Singleton<AdManager>
 		IronSource.Agent.shouldTrackNetworkState(true);
 
 		// Marks that SDK handlers will be attached, so OnDestroy knows it must detach them.
-		_isLoaded = true;
+		m_isInitialised = true;
         Debug.Log("AdManager - Awake");
 	}
 
@@ -241,7 +241,7 @@ public class AdManager : Singleton<AdManager>
 	void OnDestroy()
 	{
 		// Guards against unsubscribing twice or before Awake has run.
-		if (_isLoaded)
+		if (m_isInitialised)
 		{
 			IronSourceEvents.onInterstitialAdReadyEvent -= InterstitialAdReadyEvent;
 			IronSourceEvents.onInterstitialAdLoadFailedEvent -= InterstitialAdLoadFailedEvent;
@@ -266,7 +266,7 @@ public class AdManager : Singleton<AdManager>
 			IronSourceEvents.onRewardedVideoAdRewardedEvent -= RewardedVideoAdRewardedEvent;
 			IronSourceEvents.onRewardedVideoAdShowFailedEvent -= RewardedVideoAdShowFailedEvent;
 
-			_isLoaded = false;
+			m_isInitialised = false;
 		}
 	}
 
@@ -374,18 +374,18 @@ public class AdManager : Singleton<AdManager>
         var levelsBetween = interstitialSettings.LevelsBetween;
         var timeBetween = interstitialSettings.TimeBetween;
 
-        var _levelsSinceInterstitial = SaveGameManager.Instance.GetLevelsSinceInterstitial();
-        var _lastInterstitialTime = SaveGameManager.Instance.GetTimeOfInterstitial();
+        var levelsSinceInterstitial = SaveGameManager.Instance.GetLevelsSinceInterstitial();
+        var lastInterstitialTime = SaveGameManager.Instance.GetTimeOfInterstitial();
 
-        Debug.LogFormat("Levels since interstitial: {0}, levels between: {1}", _levelsSinceInterstitial, levelsBetween);
+        Debug.LogFormat("Levels since interstitial: {0}, levels between: {1}", levelsSinceInterstitial, levelsBetween);
         // TimeBetween is in whole minutes and is compared against local time (DateTime.Now).
-        if (_levelsSinceInterstitial >= levelsBetween || _lastInterstitialTime + new TimeSpan(0, timeBetween, 0) < DateTime.Now)
+        if (levelsSinceInterstitial >= levelsBetween || lastInterstitialTime + new TimeSpan(0, timeBetween, 0) < DateTime.Now)
         {
             return true;
         }
-        else if (_levelsSinceInterstitial < levelsBetween)
+        else if (levelsSinceInterstitial < levelsBetween)
         {
-            SaveGameManager.Instance.SetLevelsSinceInterstitial(_levelsSinceInterstitial + 1);
+            SaveGameManager.Instance.SetLevelsSinceInterstitial(levelsSinceInterstitial + 1);
         }
 
         return false;
