@@ -208,10 +208,10 @@ public class ConsoleWindow : Singleton<ConsoleWindow>
 
 		// Scaled against a 768-pixel-wide reference, so a 1536-wide screen gets 64-pixel
 		// scrollbars.
-		GUI.skin.verticalScrollbar.fixedWidth = (((float)Screen.width) / 768f) * 32f;
-		GUI.skin.verticalScrollbarThumb.fixedWidth = (((float)Screen.width) / 768f) * 32f;
-		GUI.skin.horizontalScrollbar.fixedHeight = (((float)Screen.width) / 768f) * 32f;
-		GUI.skin.horizontalScrollbarThumb.fixedHeight = (((float)Screen.width) / 768f) * 32f;
+		GUI.skin.verticalScrollbar.fixedWidth = (Screen.width / 768f) * 32f;
+		GUI.skin.verticalScrollbarThumb.fixedWidth = (Screen.width / 768f) * 32f;
+		GUI.skin.horizontalScrollbar.fixedHeight = (Screen.width / 768f) * 32f;
+		GUI.skin.horizontalScrollbarThumb.fixedHeight = (Screen.width / 768f) * 32f;
 
 		if (m_buttonConsoleStyle == null)
 		{
@@ -249,7 +249,7 @@ public class ConsoleWindow : Singleton<ConsoleWindow>
 
 		if (m_minimized)
 		{
-			Vector2 buttonSize = new Vector2((((float)Screen.width) / 768f) * 100.0f, (((float)Screen.width) / 768f) * 50.0f);
+			Vector2 buttonSize = new Vector2((Screen.width / 768f) * 100.0f, (Screen.width / 768f) * 50.0f);
 			Rect buttonRect = new Rect(0, Screen.height - buttonSize.y, buttonSize.x, buttonSize.y);
 			if (m_invisibleDebugButtons)
 			{
