@@ -364,7 +364,7 @@ namespace Host
                 text.AppendLine(row.ToString());
             }
             BoardManager board = loader.GetBoardManager;
-            var lines = board.GetComponentsInChildren<LineRenderer>(true).Where(l => l != board.LineRenderer1)
+            var lines = board.GetComponentsInChildren<LineRenderer>(true).Where(l => l != board.LineRenderer)
                 .Select(l => string.Format(CultureInfo.InvariantCulture, "{0}-{1} {2}", Nearest(tiles, l.GetPosition(0)), Nearest(tiles, l.GetPosition(1)),
                     l.gameObject.activeSelf ? "alpha " + l.sharedMaterial.color.a.ToString("0.00", CultureInfo.InvariantCulture) : "hidden")).ToList();
             if (lines.Count > 0)

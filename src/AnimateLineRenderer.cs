@@ -19,7 +19,7 @@ public class AnimateLineRenderer : MonoBehaviour
     {
         m_line = GetComponent<LineRenderer>();
         // Needs BoardLoader and its board manager to exist when Awake runs.
-        m_line.widthMultiplier = BoardLoader.Instance.GetBoardManager.LineRenderer1.widthMultiplier;
+        m_line.widthMultiplier = BoardLoader.Instance.GetBoardManager.LineRenderer.widthMultiplier;
     }
 
     void Update()

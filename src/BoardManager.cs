@@ -15,7 +15,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     [SerializeField]
     LineRenderer m_lineRenderer;
 
-    public LineRenderer LineRenderer1 { get { return m_lineRenderer; } }
+    public LineRenderer LineRenderer { get { return m_lineRenderer; } }
 
     [SerializeField]
     float m_initialLineWidth = 0.7f;
@@ -411,7 +411,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
         // The swipe line is drawn at three quarters of a square's width, so it stays inside the
         // cells.
-        LineRenderer1.widthMultiplier = m_widthPerSquare * 0.75f;
+        LineRenderer.widthMultiplier = m_widthPerSquare * 0.75f;
 
         // Saved words are matched by the level's ImageReference. They are replayed a little later
         // as if the player had swiped them.
@@ -529,9 +529,9 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
         {
             CheckPressedTiles();
 
-            LineRenderer1.SetPosition(0, new Vector3(0, 0, m_lineRendererZPos));
-            LineRenderer1.SetPosition(1, new Vector3(0, 0, m_lineRendererZPos));
-            LineRenderer1.numCapVertices = 0;
+            LineRenderer.SetPosition(0, new Vector3(0, 0, m_lineRendererZPos));
+            LineRenderer.SetPosition(1, new Vector3(0, 0, m_lineRendererZPos));
+            LineRenderer.numCapVertices = 0;
             m_previousDirection = Direction.None;
 
             // Pressed tiles are reset first and used tiles are recoloured afterwards. A tile that
@@ -724,8 +724,8 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
         // centre. With a 1.0 square that is 0.375 each way.
         if (m_pressedTiles.Count == 1)
         {
-            LineRenderer1.SetPosition(0, new Vector3(swipeLXPos - (m_widthPerSquare / 8.0f) * 3.0f, swipeLYPos, m_lineRendererZPos));
-            LineRenderer1.SetPosition(1, new Vector3(swipeLXPos + (m_widthPerSquare / 8.0f) * 3.0f, swipeLYPos, m_lineRendererZPos));
+            LineRenderer.SetPosition(0, new Vector3(swipeLXPos - (m_widthPerSquare / 8.0f) * 3.0f, swipeLYPos, m_lineRendererZPos));
+            LineRenderer.SetPosition(1, new Vector3(swipeLXPos + (m_widthPerSquare / 8.0f) * 3.0f, swipeLYPos, m_lineRendererZPos));
         }
         else
         {
@@ -747,7 +747,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
                         yPos -= (m_widthPerSquare / 8.0f) * 3.0f;
 
-                        LineRenderer1.SetPosition(0, new Vector3(xPos,yPos,m_lineRendererZPos));
+                        LineRenderer.SetPosition(0, new Vector3(xPos,yPos,m_lineRendererZPos));
                     }
 
                     swipeLYPos += (m_widthPerSquare / 8.0f) * 3.0f;
@@ -763,7 +763,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
                         yPos += (m_widthPerSquare / 8.0f) * 3.0f;
 
-                        LineRenderer1.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
+                        LineRenderer.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
                     }
                     swipeLYPos -= (m_widthPerSquare / 8.0f) * 3.0f;
                 break;
@@ -778,7 +778,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
                         xPos += (m_widthPerSquare / 8.0f) * 3.0f;
 
-                        LineRenderer1.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
+                        LineRenderer.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
                     }
                     swipeLXPos -= (m_widthPerSquare / 8.0f) * 3.0f;
                 break;
@@ -793,7 +793,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
                         xPos -= (m_widthPerSquare / 8.0f) * 3.0f;
 
-                        LineRenderer1.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
+                        LineRenderer.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
                     }
                     swipeLXPos += (m_widthPerSquare / 8.0f) * 3.0f;
                 break;
@@ -811,7 +811,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                         xPos -= (m_widthPerSquare / 4.0f) * 1.0f;
                         yPos += (m_widthPerSquare / 4.0f) * 1.0f;
 
-                        LineRenderer1.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
+                        LineRenderer.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
                     }
                     swipeLXPos += (m_widthPerSquare / 4.0f) * 1.0f;
                     swipeLYPos -= (m_widthPerSquare / 4.0f) * 1.0f;
@@ -828,7 +828,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                         xPos -= (m_widthPerSquare / 4.0f) * 1.0f;
                         yPos -= (m_widthPerSquare / 4.0f) * 1.0f;
 
-                        LineRenderer1.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
+                        LineRenderer.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
                     }
                     swipeLXPos += (m_widthPerSquare / 4.0f) * 1.0f;
                     swipeLYPos += (m_widthPerSquare / 4.0f) * 1.0f;
@@ -845,7 +845,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                         xPos += (m_widthPerSquare / 4.0f) * 1.0f;
                         yPos += (m_widthPerSquare / 4.0f) * 1.0f;
 
-                        LineRenderer1.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
+                        LineRenderer.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
                     }
                     swipeLXPos -= (m_widthPerSquare / 4.0f) * 1.0f;
                     swipeLYPos -= (m_widthPerSquare / 4.0f) * 1.0f;
@@ -862,14 +862,14 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                         xPos += (m_widthPerSquare / 4.0f) * 1.0f;
                         yPos -= (m_widthPerSquare / 4.0f) * 1.0f;
 
-                        LineRenderer1.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
+                        LineRenderer.SetPosition(0, new Vector3(xPos, yPos, m_lineRendererZPos));
                     }
                     swipeLXPos -= (m_widthPerSquare / 4.0f) * 1.0f;
                     swipeLYPos += (m_widthPerSquare / 4.0f) * 1.0f;
                     break;
             }
 
-            LineRenderer1.SetPosition(1, new Vector3(swipeLXPos, swipeLYPos, m_lineRendererZPos));
+            LineRenderer.SetPosition(1, new Vector3(swipeLXPos, swipeLYPos, m_lineRendererZPos));
         }
 
         // This value is remembered so the start point is moved only on the next direction change.
@@ -1014,10 +1014,10 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     {
         LineRenderer newLine = ZalviZo.Singleton<LineRendererPool>.Instance.GetLineRenderer();
         newLine.transform.SetParent(this.transform);
-        newLine.widthMultiplier = LineRenderer1.widthMultiplier;
+        newLine.widthMultiplier = LineRenderer.widthMultiplier;
 
-        Vector3 zeroPos = LineRenderer1.GetPosition(0);
-        Vector3 onePos = LineRenderer1.GetPosition(1);
+        Vector3 zeroPos = LineRenderer.GetPosition(0);
+        Vector3 onePos = LineRenderer.GetPosition(1);
 
         zeroPos.z = 0.0f;
         onePos.z = 0.0f;

@@ -127,7 +127,7 @@ namespace Tests
             Assert.Contains("GameArea: hidden", screen);
             Assert.Contains("banner: not shown", screen);
             BoardManager board = Singleton<BoardLoader>.Instance.GetBoardManager;
-            LineRenderer line = board.GetComponentsInChildren<LineRenderer>(true).Single(l => l != board.LineRenderer1);
+            LineRenderer line = board.GetComponentsInChildren<LineRenderer>(true).Single(l => l != board.LineRenderer);
             Assert.False(line.gameObject.activeSelf);
             Assert.Equal(0f, line.sharedMaterial.color.a);
 
