@@ -421,7 +421,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
             Invoke("HighlightFoundWords", 0.25f);
         }
 
-        StartCoroutine(DeactiveParticles());
+        StartCoroutine(DeactivateParticles());
     }
 
 
@@ -429,7 +429,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     /// Makes sure the completion particles exist, stops them, and hides them once a full cycle plus
     /// 2 s has passed, so any particles still alive can finish.
     /// </summary>
-    IEnumerator DeactiveParticles()
+    IEnumerator DeactivateParticles()
     {
         if (m_boardCompleteParticles == null)
         {
@@ -929,7 +929,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
             }
         }
 
-       bool headingBack = false;
+       bool wordFound = false;
 
         swipedWord = swipedWord.ToLower();
 
@@ -959,7 +959,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                         WordMade(s, currentLevel);
                         // This is set only for a newly found word, so a tile-type tutorial is
                         // hidden only on a real find.
-                        headingBack = true;
+                        wordFound = true;
                     }
                     break;
                 }
@@ -972,7 +972,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
             StartCoroutine(CompleteLevel());
         }
 
-        if (!headingBack)
+        if (!wordFound)
         {
             ZalviZo.Singleton<ClueHandler>.Instance.ShowCurrentClue();
         }
