@@ -148,16 +148,16 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         // sinks carry the same context.
         AddEventDetails(ref tv, ref dict);
 
-        var word = ClueHandler.Instance.GetCurrentWordClue();
+        var word = ClueHandler.Instance.GetCurrentWord();
         dict.Add("Word", word);
         Fabric.Answers.Answers.LogCustom("HintUsed", dict);
 
-        tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWordClue());
+        tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWord());
         tv.Add("CurrentCoinBalance", CoinManager.Instance.CoinBalance);
         SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("HintUsed", tv);
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("HintUsed:"+ClueHandler.Instance.GetCurrentWordClue());
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("HintUsed:"+ClueHandler.Instance.GetCurrentWord());
 
-        SaveGameManager.Instance.SetWordsUsedHints(ClueHandler.Instance.GetCurrentWordClue());
+        SaveGameManager.Instance.SetWordsUsedHints(ClueHandler.Instance.GetCurrentWord());
     }
 
     public void VideoHintUsed()
@@ -167,16 +167,16 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
 
         AddEventDetails(ref tv, ref dict);
 
-        var word = ClueHandler.Instance.GetCurrentWordClue();
+        var word = ClueHandler.Instance.GetCurrentWord();
         dict.Add("Word", word);
         Fabric.Answers.Answers.LogCustom("VideoHintUsed", dict);
 
-        tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWordClue());
+        tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWord());
         tv.Add("CurrentCoinBalance", CoinManager.Instance.CoinBalance);
         SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("VideoHintUsed", tv);
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("VideoHintUsed:" + ClueHandler.Instance.GetCurrentWordClue());
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("VideoHintUsed:" + ClueHandler.Instance.GetCurrentWord());
 
-        SaveGameManager.Instance.SetWordsUsedVideoHints(ClueHandler.Instance.GetCurrentWordClue());
+        SaveGameManager.Instance.SetWordsUsedVideoHints(ClueHandler.Instance.GetCurrentWord());
         AttributionManager.Instance.PostUniqueEvent("VideoWatch");
     }
 

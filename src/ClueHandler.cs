@@ -398,7 +398,7 @@ public class ClueHandler : Singleton<ClueHandler>
     /// Returns the current word itself in upper case, not its clue. Returns an empty string when
     /// there are no words.
     /// </summary>
-    public string GetCurrentWordClue()
+    public string GetCurrentWord()
     {
         string currentWord = string.Empty;
 

@@ -154,7 +154,7 @@ public class NotificationManager : Singleton<NotificationManager>
 
             if (GetHasEnabledNotifications() && Singleton<ClueHandler>.Instance != null)
             {
-                string clue = Singleton<ClueHandler>.Instance.GetCurrentWordClue();
+                string clue = Singleton<ClueHandler>.Instance.GetCurrentWord();
 
                 if (!string.IsNullOrEmpty(clue))
                 {
