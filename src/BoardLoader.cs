@@ -130,8 +130,8 @@ public class BoardLoader : ZalviZo.Singleton<BoardLoader>
                 // Anchors stretch each tile over its grid cell, with y = 0 as the top row. For
                 // example, with width 4 and height 5, tile (1,0) spans x from 0.25 to 0.5 and y
                 // from 0.8 to 1.
-                t.anchorMin = new Vector2((float)x / m_boardWidth, 1 - (float)(y + 1) / (float)m_boardHeight);
-                t.anchorMax = new Vector2((float)(x + 1) / m_boardWidth, 1 - (float)y / (float)m_boardHeight);
+                t.anchorMin = new Vector2((float)x / m_boardWidth, 1 - (float)(y + 1) / m_boardHeight);
+                t.anchorMax = new Vector2((float)(x + 1) / m_boardWidth, 1 - (float)y / m_boardHeight);
                 t.localScale = Vector3.one;
                 t.offsetMax = Vector2.zero;
                 t.offsetMin = Vector2.zero;

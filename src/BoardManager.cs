@@ -908,7 +908,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
             // the next tile is not skipped.
             if (tile == firstPressed || tile == lastPressed)
             {
-                swipedWord += tile.GetTileLetter(); ;
+                swipedWord += tile.GetTileLetter();
             }
             else
             {
@@ -1043,7 +1043,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
             BoardTile tile = m_pressedTiles[i];
             if (tile == firstPressed || tile == lastPressed)
             {
-                swipedWord += tile.GetTileLetter(); ;
+                swipedWord += tile.GetTileLetter();
             }
             else
             {
