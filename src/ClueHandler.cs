@@ -237,8 +237,7 @@ public class ClueHandler : Singleton<ClueHandler>
 	/// <param name="ignoreAnim">If set to <c>true</c> ignore anim.</param>
 	public void UpdateCluesFoundText(List<string> foundWords, bool ignoreAnim = false) 
     {
-        int count = foundWords.Count;
-        m_cluesFoundText.text = count.ToString();
+        m_cluesFoundText.text = foundWords.Count.ToString();
 
         m_foundWords = foundWords;
 

@@ -21,8 +21,7 @@ public class LevelSelector : MonoBehaviour
 		if (!string.IsNullOrEmpty(m_levelNumberText.text))
 		{
 			int loadLevel;
-			bool couldParse = int.TryParse(m_levelNumberText.text, out loadLevel);
-			if (couldParse)
+			if (int.TryParse(m_levelNumberText.text, out loadLevel))
 			{
 				BoardProgressManager.Instance.LoadLevel(loadLevel);
 			}
