@@ -256,14 +256,12 @@ public class Easing : MonoBehaviour
 		float time = Mathf.Clamp01(currentTime / duration);
 		// The sine term wobbles and fades as (1-time)^2.2. At time 1 it vanishes, leaving exactly
 		// 1.
-		float velocityCurveValarObj =
+		float springValue =
 			Mathf.Sin(time * Mathf.PI * (0.2f + 2.5f * time * time * time)) * Mathf.Pow(1f - time, 2.2f) +
 			time;
 		// The extra factor goes from 2.2 at the start down to 1 at the end, so the final value is
 		// exactly 1.
-		float velocityCurveValar = velocityCurveValarObj * (1f + (1.2f * (1f - time)));
-
-		return velocityCurveValar;
+		return springValue * (1f + (1.2f * (1f - time)));
 	}
 
 	public static float BounceIn(float currentTime, float duration)
