@@ -148,15 +148,15 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         // sinks carry the same context.
         AddEventDetails(ref tv, ref dict);
 
-        dict.Add("Word", ClueHandler.Instance.GetCurrentWordClue());
+        dict.Add("Word", ClueHandler.Instance.GetCurrentWord());
         Fabric.Answers.Answers.LogCustom("HintUsed", dict);
 
-        tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWordClue());
+        tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWord());
         tv.Add("CurrentCoinBalance", CoinManager.Instance.CoinBalance);
         SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("HintUsed", tv);
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("HintUsed:"+ClueHandler.Instance.GetCurrentWordClue());
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("HintUsed:"+ClueHandler.Instance.GetCurrentWord());
 
-        SaveGameManager.Instance.SetWordsUsedHints(ClueHandler.Instance.GetCurrentWordClue());
+        SaveGameManager.Instance.SetWordsUsedHints(ClueHandler.Instance.GetCurrentWord());
     }
 
     public void VideoHintUsed()
@@ -166,15 +166,15 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
 
         AddEventDetails(ref tv, ref dict);
 
-        dict.Add("Word", ClueHandler.Instance.GetCurrentWordClue());
+        dict.Add("Word", ClueHandler.Instance.GetCurrentWord());
         Fabric.Answers.Answers.LogCustom("VideoHintUsed", dict);
 
-        tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWordClue());
+        tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWord());
         tv.Add("CurrentCoinBalance", CoinManager.Instance.CoinBalance);
         SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("VideoHintUsed", tv);
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("VideoHintUsed:" + ClueHandler.Instance.GetCurrentWordClue());
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("VideoHintUsed:" + ClueHandler.Instance.GetCurrentWord());
 
-        SaveGameManager.Instance.SetWordsUsedVideoHints(ClueHandler.Instance.GetCurrentWordClue());
+        SaveGameManager.Instance.SetWordsUsedVideoHints(ClueHandler.Instance.GetCurrentWord());
         AttributionManager.Instance.PostUniqueEvent("VideoWatch");
     }
 
