@@ -50,12 +50,12 @@ namespace IxvoRa
 
         public void BroadcastEvent<TFlag, TPayload>(TFlag flag, TPayload payload) where TFlag : struct, IConvertible where TPayload : class
         {
-            List<IGameEventReceiverBase> recievers = null;
+            List<IGameEventReceiverBase> receivers = null;
             if (m_receivers.ContainsKey(m_flagOnlyType))
             {
                 // A copy is taken so this list can have payload receivers appended without
                 // changing the stored one.
-                recievers = new List<IGameEventReceiverBase>(m_receivers[m_flagOnlyType]);
+                receivers = new List<IGameEventReceiverBase>(m_receivers[m_flagOnlyType]);
             }
 
             // A null payload reaches only flag-only receivers.
@@ -65,23 +65,23 @@ namespace IxvoRa
 
                 if( m_receivers.ContainsKey( payloadType ) )
                 {
-                    if( recievers == null )
+                    if( receivers == null )
                     {
-                        recievers = m_receivers[ payloadType ];
+                        receivers = m_receivers[ payloadType ];
                     }
                     else
                     {
                         // Skips receivers already in the flag-only list, such as <T,P>
                         // implementers stored under both keys, so each is called once.
-                        recievers.AddRange( m_receivers[ payloadType ].FindAll(r => !recievers.Contains(r)) );
+                        receivers.AddRange( m_receivers[ payloadType ].FindAll(r => !receivers.Contains(r)) );
                     }
                 }
 
             }
 
-            if (recievers != null)
+            if (receivers != null)
             {
-                foreach (IGameEventReceiverBase r in recievers)
+                foreach (IGameEventReceiverBase r in receivers)
                 {
                     // Only an exact TPayload match gets the payload. Any other receiver of this
                     // flag type gets only the flag.

@@ -56,18 +56,18 @@ namespace IxvoRa
         public static void DeRegisterForEvent( IGameEventReceiverBase receiver)
         {
             GameEventBroadCaster broadCaster = null;
-            foreach( Type[] reciverInterface in GetCoupledReceiverType(receiver) )
+            foreach( Type[] receiverInterface in GetCoupledReceiverType(receiver) )
             {
                 Type flagType = null;
                 Type payloadType = null;
-                if( reciverInterface.Length == 2)
+                if( receiverInterface.Length == 2)
                 {
-                    flagType = reciverInterface[0];
-                    payloadType = reciverInterface[1];
+                    flagType = receiverInterface[0];
+                    payloadType = receiverInterface[1];
                 }
                 else
                 {
-                    flagType = reciverInterface[0];
+                    flagType = receiverInterface[0];
                 }
                 if( m_gameEventBroadCasters.TryGetValue( flagType ,out broadCaster) )
                     broadCaster.DeRegisterReceiver(receiver,payloadType);
@@ -96,18 +96,18 @@ namespace IxvoRa
 
             // A receiver of <T,P> also implements <T>, so it is registered under both the
             // EventData key and P.
-            foreach( Type[] reciverInterface in GetCoupledReceiverType(receiver) )
+            foreach( Type[] receiverInterface in GetCoupledReceiverType(receiver) )
             {
                 Type flagType = null;
                 Type payloadType = null;
-                if( reciverInterface.Length == 2)
+                if( receiverInterface.Length == 2)
                 {
-                    flagType = reciverInterface[0];
-                    payloadType = reciverInterface[1];
+                    flagType = receiverInterface[0];
+                    payloadType = receiverInterface[1];
                 }
                 else
                 {
-                    flagType = reciverInterface[0];
+                    flagType = receiverInterface[0];
                 }
                 if( m_gameEventBroadCasters.TryGetValue( flagType ,out broadCaster) )
                     broadCaster.RegisterReceiver(receiver,payloadType);
