@@ -45,11 +45,11 @@ namespace TorroVel
         /// <summary>
         /// Returns false, and logs the reason, when the value could not be written.
         /// </summary>
-        public bool Put(string name, object pootis)
+        public bool Put(string name, object value)
         {
             try
             {
-                PutWithException(name, pootis);
+                PutWithException(name, value);
                 return true;
             }
             catch (Exception exception)
@@ -59,10 +59,10 @@ namespace TorroVel
             }
         }
 
-        public void PutWithException(string name, object pootis)
+        public void PutWithException(string name, object value)
         {
             Directory.CreateDirectory(Folder);
-            File.WriteAllText(GetPath(name), JsonConvert.SerializeObject(pootis));
+            File.WriteAllText(GetPath(name), JsonConvert.SerializeObject(value));
         }
 
         public bool Remove(string name)

@@ -11,9 +11,9 @@ namespace TorroVel
         T Get<T>(string name, T def);
         T Get<T>(string name);
 
-        bool Put(string name, object pootis);
+        bool Put(string name, object value);
 
-        void PutWithException(string name, object pootis);
+        void PutWithException(string name, object value);
 
         bool Remove(string name);
 
