@@ -73,8 +73,7 @@ namespace SpitfireApi
             // parsed as JSON.
             if (clientProperties != null)
             {
-                string atKey = key;
-                atKey = key + "@android";
+                string atKey = key + "@android";
                 if (clientProperties.ContainsKey(atKey))
                 {
                     return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(clientProperties[atKey]);    

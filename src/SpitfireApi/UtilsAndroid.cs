@@ -54,10 +54,7 @@ namespace SpitfireApi{
         {
             using (AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                AndroidJavaObject activity;
-                activity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
-
-                return activity;
+                return unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
             }
         }
     }
