@@ -84,14 +84,14 @@ namespace ZalviZo
 		/// "Attribution_&lt;Name&gt;" is set to 1 after trackEvent and saved at once, which blocks
 		/// later calls.
 		/// </summary>
-		public void PostUniqueEvent(AttributionEvent aae)
+		public void PostUniqueEvent(AttributionEvent attributionEvent)
 		{
-			if (aae != null) {
-				if (PlayerPrefs.GetInt("Attribution_" + aae.Name) == 0) {
-				    Debug.Log ("[AdjustAttribution] Posting Unique Event - " + aae.Name);
-					var adEvent = aae.GetEvent();
+			if (attributionEvent != null) {
+				if (PlayerPrefs.GetInt("Attribution_" + attributionEvent.Name) == 0) {
+				    Debug.Log ("[AdjustAttribution] Posting Unique Event - " + attributionEvent.Name);
+					var adEvent = attributionEvent.GetEvent();
 					com.adjust.sdk.Adjust.trackEvent(adEvent);
-                    PlayerPrefs.SetInt("Attribution_" + aae.Name, 1);
+                    PlayerPrefs.SetInt("Attribution_" + attributionEvent.Name, 1);
 					PlayerPrefs.Save();
 				}
 			} else {
