@@ -17,9 +17,9 @@ namespace SpitfireApi
             _eventRequests = eventRequests;
         }
 
-        public IPromise<Response> LogEvent(DavinciEventType eventId, string screen = "", string element = "", string value = "")
+        public IPromise<Response> LogEvent(DavinciEventType eventType, string screen = "", string element = "", string value = "")
         {
-            return _eventRequests.LogEvent(eventId, screen, element, value);
+            return _eventRequests.LogEvent(eventType, screen, element, value);
         }
 
         public IPromise<Response> LogCustomEvent(string eventName, TrackVars trackVars)
