@@ -18,7 +18,7 @@ namespace ZalviZo {
 
     private struct IAPDescription
     {
-      public Product offerType;
+      public Product product;
       public string receiptData;
     };
     
@@ -37,7 +37,7 @@ namespace ZalviZo {
       if (product != null)
         Debug.Log("[IAPAttribution] OnPurchase " + product.metadata.localizedTitle);
       IAPDescription iap = new IAPDescription();
-      iap.offerType = product;
+      iap.product = product;
       iap.receiptData = receipt;
       m_inProgressIAPs.Add(iap);
     }
@@ -80,7 +80,7 @@ namespace ZalviZo {
     /// </summary>
     void ReportVerifiedPurchase(IAPDescription iap)
     {
-      if (iap.offerType == null || iap.receiptData == null)
+      if (iap.product == null || iap.receiptData == null)
         return;
       
       //Is this the first purchase?
@@ -96,16 +96,16 @@ namespace ZalviZo {
       {
         com.adjust.sdk.AdjustEvent adjustEvent = onPurchase.GetEvent();
         // localizedPrice is a decimal, so it is cast to double for Adjust.
-        adjustEvent.setRevenue((double)iap.offerType.metadata.localizedPrice, iap.offerType.metadata.isoCurrencyCode);
+        adjustEvent.setRevenue((double)iap.product.metadata.localizedPrice, iap.product.metadata.isoCurrencyCode);
 
         //Check if receipt exists
         if (iap.receiptData != null)
         {
-          adjustEvent.setTransactionId(iap.offerType.transactionID);
-          adjustEvent.setReceipt(iap.receiptData, iap.offerType.transactionID);
+          adjustEvent.setTransactionId(iap.product.transactionID);
+          adjustEvent.setReceipt(iap.receiptData, iap.product.transactionID);
         }
 			
-        Debug.Log("[IAPAttribution] Track verified purchase " + iap.offerType.metadata.localizedTitle + " in Adjust");
+        Debug.Log("[IAPAttribution] Track verified purchase " + iap.product.metadata.localizedTitle + " in Adjust");
         com.adjust.sdk.Adjust.trackEvent(adjustEvent);
       }
       else
@@ -125,8 +125,8 @@ namespace ZalviZo {
         iap = m_inProgressIAPs[i];
         if (iap.receiptData != null && iap.receiptData == receiptInfo)
         {
-          if (iap.offerType != null)
-            Debug.Log("[IAPAttribution] Failed purchase " + iap.offerType.metadata.localizedTitle);
+          if (iap.product != null)
+            Debug.Log("[IAPAttribution] Failed purchase " + iap.product.metadata.localizedTitle);
           m_inProgressIAPs.RemoveAt(i--);
         }
       }
@@ -141,9 +141,9 @@ namespace ZalviZo {
       for (int i = 0; i < m_inProgressIAPs.Count; ++i)
       {
         iap = m_inProgressIAPs[i];
-        if (iap.offerType != null && iap.offerType.Equals(p))
+        if (iap.product != null && iap.product.Equals(p))
         {
-          Debug.Log("[IAPAttribution] Failed purchase " + iap.offerType.metadata.localizedTitle);
+          Debug.Log("[IAPAttribution] Failed purchase " + iap.product.metadata.localizedTitle);
           m_inProgressIAPs.RemoveAt(i--);
         }
       }
