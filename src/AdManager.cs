@@ -133,7 +133,7 @@ public class AdManager : Singleton<AdManager>
 	{
         Debug.Log("Interstial Ad Opened");
         // This is the only interstitial callback that reports to analytics.
-        Singleton<AnalyticsInterface>.Instance.OnInterstitialOpened();
+        AnalyticsInterface.Instance.OnInterstitialOpened();
     }
 	#endregion
 
@@ -163,7 +163,7 @@ public class AdManager : Singleton<AdManager>
 		IronSource.Agent.destroyBanner();
 		m_bannerLoaded = false;
 		LoadBanner();
-        Singleton<AnalyticsInterface>.Instance.OnBannerClicked();
+        AnalyticsInterface.Instance.OnBannerClicked();
 
     }
 

@@ -75,7 +75,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         {
             AttributionManager.Instance.PostUniqueEvent("FirstLevelComplete");
         }
-        SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent(LevelCompleteEvent, tv);
+        Spitfire.Instance.DavinciEvents.LogCustomEvent(LevelCompleteEvent, tv);
         Fabric.Answers.Answers.LogLevelEnd(progress.ToString());
         GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, progress.ToString());
         SaveGameManager.Instance.ClearWordsUsedHints();
@@ -114,7 +114,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
                 tv.Add(UncompletedWordsString + i, uncompleteWords[i]);
             }
         }
-        SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent(LevelStartEvent, tv);
+        Spitfire.Instance.DavinciEvents.LogCustomEvent(LevelStartEvent, tv);
         GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Start, (progress + 1).ToString());
         Fabric.Answers.Answers.LogLevelStart((progress + 1).ToString());
         // Stored progress of -1 marks a player who has not finished any level yet.
@@ -153,7 +153,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
 
         tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWord());
         tv.Add("CurrentCoinBalance", CoinManager.Instance.CoinBalance);
-        SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("HintUsed", tv);
+        Spitfire.Instance.DavinciEvents.LogCustomEvent("HintUsed", tv);
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("HintUsed:"+ClueHandler.Instance.GetCurrentWord());
 
         SaveGameManager.Instance.SetWordsUsedHints(ClueHandler.Instance.GetCurrentWord());
@@ -171,7 +171,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
 
         tv.Add("WordHintUsedOn", ClueHandler.Instance.GetCurrentWord());
         tv.Add("CurrentCoinBalance", CoinManager.Instance.CoinBalance);
-        SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("VideoHintUsed", tv);
+        Spitfire.Instance.DavinciEvents.LogCustomEvent("VideoHintUsed", tv);
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("VideoHintUsed:" + ClueHandler.Instance.GetCurrentWord());
 
         SaveGameManager.Instance.SetWordsUsedVideoHints(ClueHandler.Instance.GetCurrentWord());
@@ -219,7 +219,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
             tv.Add(HintsUsedLevelString, hintsUsedLevel);
             tv.Add(VideoHintsUsedLevelString, videoHintsUsedLevel);
 
-            SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent(ApplicationUnpausedString, tv);
+            Spitfire.Instance.DavinciEvents.LogCustomEvent(ApplicationUnpausedString, tv);
         }
     }
 
@@ -248,7 +248,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
             tv.Add(HintsUsedLevelString, hintsUsedLevel);
             tv.Add(VideoHintsUsedLevelString, videoHintsUsedLevel);
 
-            SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent(ApplicationPausedString, tv);
+            Spitfire.Instance.DavinciEvents.LogCustomEvent(ApplicationPausedString, tv);
         }
     }
 
@@ -283,7 +283,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         AddEventDetails(ref tv, ref dict);
 
         Fabric.Answers.Answers.LogPurchase(localizedPrice, currencyCode, true, product.foreignId, null, product.foreignId);
-        SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("PurchaseSuccess", tv);
+        Spitfire.Instance.DavinciEvents.LogCustomEvent("PurchaseSuccess", tv);
         // GameAnalytics takes the amount in minor units as an int, so 0.99 becomes 99. The cast
         // truncates rather than rounds.
         GameAnalyticsSDK.GameAnalytics.NewBusinessEvent(currencyCode, (int)(localizedPrice * 100), "CoinPack", p.definition.id, "Shop");
@@ -309,7 +309,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         dict.Add("StarRating", rating);
         AddEventDetails(ref tv, ref dict);
 
-        SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("OnRateGame", tv);
+        Spitfire.Instance.DavinciEvents.LogCustomEvent("OnRateGame", tv);
         Fabric.Answers.Answers.LogCustom("RateGame", dict);
 
     }
@@ -319,7 +319,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         var tv = TrackVars.Create();
         var dict = new Dictionary<string, object>();
         AddEventDetails(ref tv, ref dict);
-        SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("OnInterstitialOpened", tv);
+        Spitfire.Instance.DavinciEvents.LogCustomEvent("OnInterstitialOpened", tv);
         Fabric.Answers.Answers.LogCustom("InterstitialOpened", dict);
     }
 
@@ -328,7 +328,7 @@ public class AnalyticsInterface : Singleton<AnalyticsInterface>
         var tv = TrackVars.Create();
         var dict = new Dictionary<string, object>();
         AddEventDetails(ref tv, ref dict);
-        SpitfireApi.Singleton.Singleton<Spitfire>.Instance.DavinciEvents.LogCustomEvent("OnBannerClicked", tv);
+        Spitfire.Instance.DavinciEvents.LogCustomEvent("OnBannerClicked", tv);
         Fabric.Answers.Answers.LogCustom("BannerClicked", dict);
 
     }

@@ -56,7 +56,7 @@ public class BoardLoader : ZalviZo.Singleton<BoardLoader>
         bool foundClueSaved = false;
         // Saved clues are looked up by the level's image reference. Saved clues take priority over
         // the level's own.
-        foundClueSaved = ZalviZo.Singleton<SaveGameManager>.Instance.GetBoardClues(level.ImageReference, out boardWords);
+        foundClueSaved = SaveGameManager.Instance.GetBoardClues(level.ImageReference, out boardWords);
 
         if (!foundClueSaved)
         {
@@ -101,13 +101,13 @@ public class BoardLoader : ZalviZo.Singleton<BoardLoader>
             }
         }
 
-        ZalviZo.Singleton<ClueHandler>.Instance.UpdateClues(boardWords, level.ImageReference, !foundClueSaved, level.BoardWords);
+        ClueHandler.Instance.UpdateClues(boardWords, level.ImageReference, !foundClueSaved, level.BoardWords);
 
 
         m_boardWidth = level.BoardWidth;
         m_boardHeight = level.BoardHeight;
 
-        var image = ZalviZo.Singleton<ResourcesTextureCache>.Instance.LoadTexture(level.ImageReference, false);
+        var image = ResourcesTextureCache.Instance.LoadTexture(level.ImageReference, false);
 
         // Toggling the holder off and on makes it run OnDisable and OnEnable again.
         m_boardImageHolder.SetActive(false);
@@ -115,13 +115,13 @@ public class BoardLoader : ZalviZo.Singleton<BoardLoader>
         Sprite sprite = Sprite.Create(image.m_texture, new Rect(0, 0, image.m_texture.width, image.m_texture.height), new Vector2(.5f, .5f), 100.0f);
         m_boardImage.sprite = sprite;
 
-        ZalviZo.Singleton<BackgroundBlurer>.Instance.UpdateBackground(sprite);
+        BackgroundBlurer.Instance.UpdateBackground(sprite);
 
         for (int y = 0; y < m_boardHeight; y++)
         {
             for (int x = 0; x < m_boardWidth; x++)
             {
-                BoardTile tile = ZalviZo.Singleton<TilePool>.Instance.GetTile();
+                BoardTile tile = TilePool.Instance.GetTile();
                 // The pooled tile's parent is the object that gets laid out and activated, not the
                 // tile itself.
                 tile.transform.parent.transform.SetParent(m_boardHolder, false);
@@ -170,7 +170,7 @@ public class BoardLoader : ZalviZo.Singleton<BoardLoader>
     {
         foreach (BoardTile tile in Tiles)
         {
-            ZalviZo.Singleton<TilePool>.Instance.ReturnTile(tile);
+            TilePool.Instance.ReturnTile(tile);
         }
 
         // The list is cleared after the tiles go back to the pool, so a later load starts from

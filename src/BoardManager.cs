@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using IxvoRa;
-using ZalviZo;
 
 /// <summary>
 /// Tracks the swipe the player is making over the letter grid, checks it against the level's words
@@ -64,7 +63,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
         GameEvents.RegisterForEvents(this);
         // This alpha is read once and reused both for new word lines and as the full-opacity end
         // of the fades.
-        m_lineRendererAlphaColor = ZalviZo.Singleton<LineRendererPool>.Instance.GetMaterialAlpha();
+        m_lineRendererAlphaColor = LineRendererPool.Instance.GetMaterialAlpha();
     }
 
     #region Events
@@ -306,7 +305,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
             bool fixMultiTileMistake = false;
 
-            List<BoardTile> tiles = ZalviZo.Singleton<BoardLoader>.Instance.Tiles;
+            List<BoardTile> tiles = BoardLoader.Instance.Tiles;
 
             for (int i = 0; i < tiles.Count; i++)
             {
@@ -358,7 +357,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
             string currentWord = GetSwipedWord(m_pressedTiles[0], m_currentTile, swipeDir);
             currentWord = currentWord.ToUpper();
-            ZalviZo.Singleton<ClueHandler>.Instance.UpdateClueText(currentWord);
+            ClueHandler.Instance.UpdateClueText(currentWord);
             m_pressedTilesChanged = false;
         }
     }
@@ -395,7 +394,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     void Initialise()
     {
         Vector3 fTilePos = m_firstTile.transform.position;
-        float middleWidth = (ZalviZo.Singleton<BoardLoader>.Instance.BoardWidth - 1) / 2.0f;
+        float middleWidth = (BoardLoader.Instance.BoardWidth - 1) / 2.0f;
 
         float xDis;
         if (m_firstTile.XPos() < middleWidth)
@@ -415,7 +414,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
         // Saved words are matched by the level's ImageReference. They are replayed a little later
         // as if the player had swiped them.
-        if (ZalviZo.Singleton<SaveGameManager>.Instance.GetWordsFound(ZalviZo.Singleton<BoardProgressManager>.Instance.GetCurrentLevel().ImageReference,
+        if (SaveGameManager.Instance.GetWordsFound(BoardProgressManager.Instance.GetCurrentLevel().ImageReference,
                                                 out m_savedWords))
         {
             Invoke("HighlightFoundWords", 0.25f);
@@ -512,7 +511,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
                 m_pressedTiles.Add(payload);
                 payload.SetHighlightedWordTextColour();
                 DrawSwipeLines(payload, Direction.None);
-                ZalviZo.Singleton<ClueHandler>.Instance.UpdateClueText(payload.GetTileLetter().ToUpper());
+                ClueHandler.Instance.UpdateClueText(payload.GetTileLetter().ToUpper());
             }
         }
     }
@@ -602,7 +601,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
         Direction swipeDir = GetDirectionFromTiles(tile1, tile2);
 
-        List<BoardTile> boardTiles = ZalviZo.Singleton<BoardLoader>.Instance.Tiles;
+        List<BoardTile> boardTiles = BoardLoader.Instance.Tiles;
 
         switch (swipeDir)
         {
@@ -883,7 +882,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     /// </summary>
     void CheckPressedTiles()
     {
-        var currentLevel = ZalviZo.Singleton<BoardProgressManager>.Instance.GetCurrentLevel();
+        var currentLevel = BoardProgressManager.Instance.GetCurrentLevel();
 
         List<string> boardWords = currentLevel.BoardWords;
 
@@ -968,21 +967,21 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
         if (m_createdWords.Count == boardWords.Count)
         {
-            ZalviZo.Singleton<ClueHandler>.Instance.ShowHideClues(false);
+            ClueHandler.Instance.ShowHideClues(false);
             StartCoroutine(CompleteLevel());
         }
 
         if (!wordFound)
         {
-            ZalviZo.Singleton<ClueHandler>.Instance.ShowCurrentClue();
+            ClueHandler.Instance.ShowCurrentClue();
         }
         else
         {
-            if(ZalviZo.Singleton<TutorialManager>.Instance.ActiveTutorial != null)
+            if(TutorialManager.Instance.ActiveTutorial != null)
             {
-                if(ZalviZo.Singleton<TutorialManager>.Instance.ActiveTutorial.CompletionType == TutorialCompletionType.EnterWord)
+                if(TutorialManager.Instance.ActiveTutorial.CompletionType == TutorialCompletionType.EnterWord)
                 {
-                    ZalviZo.Singleton<TutorialManager>.Instance.HideCurrentTutorial();
+                    TutorialManager.Instance.HideCurrentTutorial();
                 }
             }
         }
@@ -1001,9 +1000,9 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
         // The second argument tells the clue panel whether this word came from the save, meaning
         // it was replayed on load rather than just found.
-        ZalviZo.Singleton<ClueHandler>.Instance.UpdateCluesFoundText(m_createdWords, m_savedWords.Contains(word));
+        ClueHandler.Instance.UpdateCluesFoundText(m_createdWords, m_savedWords.Contains(word));
 
-        ZalviZo.Singleton<SaveGameManager>.Instance.SaveWordsFound(lc.ImageReference, new List<string>(m_createdWords));
+        SaveGameManager.Instance.SaveWordsFound(lc.ImageReference, new List<string>(m_createdWords));
     }
 
     /// <summary>
@@ -1012,7 +1011,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     /// </summary>
     LineRenderer GetLineRenderer()
     {
-        LineRenderer newLine = ZalviZo.Singleton<LineRendererPool>.Instance.GetLineRenderer();
+        LineRenderer newLine = LineRendererPool.Instance.GetLineRenderer();
         newLine.transform.SetParent(this.transform);
         newLine.widthMultiplier = LineRenderer.widthMultiplier;
 
@@ -1224,8 +1223,8 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
 
         CleanBoard();
 
-        ZalviZo.Singleton<SaveGameManager>.Instance.ClearSavedWords();
-        ZalviZo.Singleton<BoardProgressManager>.Instance.CompleteLevel();
+        SaveGameManager.Instance.ClearSavedWords();
+        BoardProgressManager.Instance.CompleteLevel();
     }
 
     /// <summary>
@@ -1245,7 +1244,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
             // it until the list is empty.
             for (int i = 0; i < m_createdLineRenderers.Count; i--, i++)
             {
-                ZalviZo.Singleton<LineRendererPool>.Instance.ReturnLine(m_createdLineRenderers[i]);
+                LineRendererPool.Instance.ReturnLine(m_createdLineRenderers[i]);
                 m_createdLineRenderers.RemoveAt(i);
             }
         }
@@ -1346,9 +1345,9 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     {
         m_highlightingFoundWords = true;
 
-        LevelConfig c = ZalviZo.Singleton<BoardLoader>.Instance.GetLevelConfig();
+        LevelConfig c = BoardLoader.Instance.GetLevelConfig();
         char[,] board = c.GetBoard();
-        List<BoardTile> boardTiles = ZalviZo.Singleton<BoardLoader>.Instance.Tiles;
+        List<BoardTile> boardTiles = BoardLoader.Instance.Tiles;
 
         List<PlacedWord> placedWords = BoardHelperFunctions.FindPlacedWords(board, m_savedWords);
 
@@ -1447,7 +1446,7 @@ public class BoardManager : MonoBehaviour, IGameEventReceiver<EventTypes.TileEve
     {
         List<string> words = new List<string>();
 
-        LevelConfig lc = ZalviZo.Singleton<BoardProgressManager>.Instance.GetCurrentLevel();
+        LevelConfig lc = BoardProgressManager.Instance.GetCurrentLevel();
 
         if(lc != null)
         {

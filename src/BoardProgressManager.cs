@@ -39,7 +39,7 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
     {
         // Saved progress is the index of the last completed level, so a fresh save of -1 makes the
         // first call to LoadNextLevel load index 0.
-        m_levelIndex = Singleton<SaveGameManager>.Instance.GetProgress();
+        m_levelIndex = SaveGameManager.Instance.GetProgress();
 
         // A forced difficulty from settings takes priority over the player's saved choice.
         if (SettingsManager.Instance.ForceDifficulty)
@@ -48,7 +48,7 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
             return;
         }
 
-        SetDifficultyLevels(Singleton<SaveGameManager>.Instance.GetDifficultySetting());
+        SetDifficultyLevels(SaveGameManager.Instance.GetDifficultySetting());
     }
 
     /// <summary>
@@ -63,13 +63,13 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
         if (m_levelIndex < m_levels.Levels.Count - 1)
         {
             // Grab previously saved level index and the actually loaded level index
-            var savedLevelIndex = Singleton<SaveGameManager>.Instance.GetProgress();
+            var savedLevelIndex = SaveGameManager.Instance.GetProgress();
 
             // The in-game screen is shown before the board is rebuilt so the new level appears on
             // it.
             if (showInGameScreen)
             {
-                Singleton<ScreenManager>.Instance.ShowInGameScreen();
+                ScreenManager.Instance.ShowInGameScreen();
             }
 
             // This prevents the level index being set each time a user revisits a level
@@ -81,48 +81,48 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
             }
 
             // Store all of the tiles used and reset their visibility, text and swipe colours
-            Singleton<BoardLoader>.Instance.ReturnTiles();
+            BoardLoader.Instance.ReturnTiles();
 
             // Sets the new current level
             m_currentLevel = m_levels.Levels[m_levelIndex];
 
             // Loads the current level
-            Singleton<BoardLoader>.Instance.LoadBoard(m_currentLevel, resetTiles);
+            BoardLoader.Instance.LoadBoard(m_currentLevel, resetTiles);
 
-            Singleton<AnalyticsInterface>.Instance.OnLevelStart();
+            AnalyticsInterface.Instance.OnLevelStart();
 
             // Check for any tutorials
-            Singleton<TutorialManager>.Instance.CheckTutorial(m_levelIndex);
+            TutorialManager.Instance.CheckTutorial(m_levelIndex);
         }
         // Player has completed all levels
         else
         {
-            Singleton<ScreenManager>.Instance.ShowLevelCompleteScreen();
-            Singleton<BoardLoader>.Instance.GetBoardManager.ActivateBoardCompleteParticles(true);
+            ScreenManager.Instance.ShowLevelCompleteScreen();
+            BoardLoader.Instance.GetBoardManager.ActivateBoardCompleteParticles(true);
         }
 
         // Reload interstitial
-        if ( !Singleton<AdManager>.Instance.IsInterstitialReady() )
+        if ( !AdManager.Instance.IsInterstitialReady() )
         {
-            Singleton<AdManager>.Instance.LoadInterstitial();
+            AdManager.Instance.LoadInterstitial();
         }
 
         // Attempt to recall banner
-        if (!Singleton<AdManager>.Instance.BannerLoaded)
+        if (!AdManager.Instance.BannerLoaded)
         {
             Debug.Log("Trying to show banner");
-            Singleton<AdManager>.Instance.LoadBanner();
+            AdManager.Instance.LoadBanner();
         }
 
         ReviewSettings reviewSettings = SettingsManager.Instance.ReviewSettings;
 
         // Show rate popup
-        if (m_levelIndex >= reviewSettings.InitialLevel && !Singleton<SaveGameManager>.Instance.GetPlayerDidReviewGame() &&
-            m_levelIndex > Singleton<SaveGameManager>.Instance.GetPlayerAskedToReviewLevelNumber() + reviewSettings.LevelsBetween &&
-            Singleton<TutorialManager>.Instance.ActiveTutorial == null)
+        if (m_levelIndex >= reviewSettings.InitialLevel && !SaveGameManager.Instance.GetPlayerDidReviewGame() &&
+            m_levelIndex > SaveGameManager.Instance.GetPlayerAskedToReviewLevelNumber() + reviewSettings.LevelsBetween &&
+            TutorialManager.Instance.ActiveTutorial == null)
         {
-            Singleton<ScreenManager>.Instance.ShowPopupScreen(PopupType.RateGame);
-            Singleton<SaveGameManager>.Instance.AskedPlayerToReview(m_levelIndex);
+            ScreenManager.Instance.ShowPopupScreen(PopupType.RateGame);
+            SaveGameManager.Instance.AskedPlayerToReview(m_levelIndex);
         }
 
         // Trigger native accept notifications dialog
@@ -130,14 +130,14 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
 
         // Wait for the initial level and the configured number of levels between requests
         if (m_levelIndex >= notificationSettings.InitialLevel &&
-            m_levelIndex > Singleton<SaveGameManager>.Instance.GetPlayerAskedNotificationLevelNumber() + notificationSettings.LevelsBetween)
+            m_levelIndex > SaveGameManager.Instance.GetPlayerAskedNotificationLevelNumber() + notificationSettings.LevelsBetween)
         {
             Debug.Log("Show notification popup");
-            Singleton<NotificationManager>.Instance.TryAskForNotificationPermission();
-            Singleton<SaveGameManager>.Instance.AskedPlayerForNotifications(m_levelIndex);
+            NotificationManager.Instance.TryAskForNotificationPermission();
+            SaveGameManager.Instance.AskedPlayerForNotifications(m_levelIndex);
 
             // Pause the tutorial
-            Singleton<TutorialManager>.Instance.PauseTutorial();
+            TutorialManager.Instance.PauseTutorial();
         }
     }
 
@@ -167,19 +167,19 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
     {
         // Saves the index just played, which LoadNextLevel then compares against to decide whether
         // to advance.
-        Singleton<SaveGameManager>.Instance.SaveProgress(m_levelIndex);
+        SaveGameManager.Instance.SaveProgress(m_levelIndex);
 
-        Singleton<AnalyticsInterface>.Instance.OnLevelComplete();
+        AnalyticsInterface.Instance.OnLevelComplete();
 
         // The callback runs after the screen fades in, so purchases and interstitials do not
         // interrupt the transition.
-        Singleton<ScreenManager>.Instance.ShowLevelCompleteScreen(LevelCompleteActions);
+        ScreenManager.Instance.ShowLevelCompleteScreen(LevelCompleteActions);
 
         // When a user completes a level they can play an ad for a coins bonus
-        Singleton<SaveGameManager>.Instance.SetCanPlayVideoAd(true);
+        SaveGameManager.Instance.SetCanPlayVideoAd(true);
         
         // Enable the ad button on level completion
-        Singleton<AdManager>.Instance.AdButton.CanPlayAd = true;
+        AdManager.Instance.AdButton.CanPlayAd = true;
     }
 
     /// <summary>
@@ -188,11 +188,11 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
     /// </summary>
     private void LevelCompleteActions()
     {
-        Singleton<IAPManager>.Instance.PurchaseLevelComplete();
+        IAPManager.Instance.PurchaseLevelComplete();
 
-        if (Singleton<AdManager>.Instance.IsInterstitialReady() )
+        if (AdManager.Instance.IsInterstitialReady() )
         {
-            Singleton<AdManager>.Instance.ShowInterstitial();
+            AdManager.Instance.ShowInterstitial();
         }
     }
 
@@ -229,11 +229,11 @@ public class BoardProgressManager : Singleton<BoardProgressManager>
     /// </summary>
     public void ResetProgress()
     {
-        Singleton<SaveGameManager>.Instance.ClearSavedWords();
+        SaveGameManager.Instance.ClearSavedWords();
 
         // -1 so the next LoadNextLevel increments to index 0.
         m_levelIndex = -1;
-        Singleton<SaveGameManager>.Instance.SaveProgress(m_levelIndex);
+        SaveGameManager.Instance.SaveProgress(m_levelIndex);
     }
 
     public void SetDifficultyLevels( DifficultyEnum difficulty )

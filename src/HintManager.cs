@@ -1,4 +1,3 @@
-using ZalviZo;
 using SpitfireApi;
 using System.Collections;
 using UnityEngine;
@@ -39,11 +38,11 @@ public class HintManager : MonoBehaviour
     private void Awake()
     {
         m_hintButton.onClick.AddListener(HintButtonClick);
-        Singleton<AdManager>.Instance.OnRewardedVideoReceivedReward += AllowHintAfterAdClose;
-        Singleton<AdManager>.Instance.OnRewardedVideoDismissed += DoHintAfterAdClose;
+        AdManager.Instance.OnRewardedVideoReceivedReward += AllowHintAfterAdClose;
+        AdManager.Instance.OnRewardedVideoDismissed += DoHintAfterAdClose;
         // A freshly loaded video clears both flags so leftovers from an earlier ad cannot combine
         // with the next one.
-        Singleton<AdManager>.Instance.OnRewardedVideoLoaded += delegate
+        AdManager.Instance.OnRewardedVideoLoaded += delegate
         {
             m_rewardedVideoClosed = false;
             m_rewardedVideoCompleted = false;
@@ -63,7 +62,7 @@ public class HintManager : MonoBehaviour
         {
             // PurchaseHint returns false when coins are short or no wallet is known, so no
             // animation plays then.
-            if (Singleton<IAPManager>.Instance.PurchaseHint())
+            if (IAPManager.Instance.PurchaseHint())
             {
                 PlayHintAnim();
             }
@@ -175,8 +174,8 @@ public class HintManager : MonoBehaviour
         PlayHintAnim(true);
         // A free video hint is used up here, so the ad button stays disabled until something turns
         // it back on.
-        Singleton<SaveGameManager>.Instance.SetCanPlayVideoAd(false);
-        Singleton<AdManager>.Instance.AdButton.CanPlayAd = false;
+        SaveGameManager.Instance.SetCanPlayVideoAd(false);
+        AdManager.Instance.AdButton.CanPlayAd = false;
     }
 
     private void DoHintFree()

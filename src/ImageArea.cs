@@ -1,4 +1,3 @@
-using ZalviZo;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -40,7 +39,7 @@ public class ImageArea : MonoBehaviour
     private void ToggleState()
     {
         // No toggle while the shop or any tutorial is showing.
-        if (Singleton<ScreenManager>.Instance.ShopActive())
+        if (ScreenManager.Instance.ShopActive())
         {
             return;
         }
@@ -55,17 +54,17 @@ public class ImageArea : MonoBehaviour
                 m_State = State.Portrait;
                 // Board lines are hidden at once when going portrait, but turned back on only
                 // after the game area has finished showing.
-                Singleton<BoardLoader>.Instance.GetBoardManager.ActivateGeneratedLines(false);
+                BoardLoader.Instance.GetBoardManager.ActivateGeneratedLines(false);
                 m_GameArea.Hide(m_Duration);
-                Singleton<AdManager>.Instance.HideBanner(true);
+                AdManager.Instance.HideBanner(true);
                 break;
             case State.Portrait:
                 m_State = State.Landscape;
                 m_GameArea.Show(m_Duration, delegate ()
                     {
-                        Singleton<BoardLoader>.Instance.GetBoardManager.ActivateGeneratedLines(true);
+                        BoardLoader.Instance.GetBoardManager.ActivateGeneratedLines(true);
                     });
-                Singleton<AdManager>.Instance.ShowBanner();
+                AdManager.Instance.ShowBanner();
                 break;
         }
 

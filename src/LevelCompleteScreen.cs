@@ -1,4 +1,3 @@
-using ZalviZo;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -47,8 +46,8 @@ public class LevelCompleteScreen : MonoBehaviour {
     {
         // The guard resets each time the screen is shown so continue works once per showing.
         m_buttonPressed = false;
-        int totalLevels = Singleton<BoardProgressManager>.Instance.GetLastLevelNumber();
-        int levelNumber= Singleton<BoardProgressManager>.Instance.GetLevelNumber();
+        int totalLevels = BoardProgressManager.Instance.GetLastLevelNumber();
+        int levelNumber= BoardProgressManager.Instance.GetLevelNumber();
         // The level equal to the last level number counts as game completion, so no coin reward is
         // shown.
         if (levelNumber == totalLevels)
@@ -68,10 +67,10 @@ public class LevelCompleteScreen : MonoBehaviour {
             m_lastLevel = false;
             m_feedbackText.transform.parent.gameObject.SetActive(false);
             m_feedbackButton.gameObject.SetActive(false);
-            m_levelCompleteText.text = string.Format("LEVEL {0}", Singleton<BoardProgressManager>.Instance.GetLevelNumber());
+            m_levelCompleteText.text = string.Format("LEVEL {0}", BoardProgressManager.Instance.GetLevelNumber());
             // The shown reward is the level-complete product's amount, 5 coins by default until
             // the backend sends products.
-            m_coinRewardText.text = string.Format("+{0} Coins", Singleton<IAPManager>.Instance.LevelCompleteProduct.walletAmount.amount);
+            m_coinRewardText.text = string.Format("+{0} Coins", IAPManager.Instance.LevelCompleteProduct.walletAmount.amount);
             m_completeText.text = "Complete".ToUpper();
             m_coinObject.SetActive(true);
         }
@@ -86,12 +85,12 @@ public class LevelCompleteScreen : MonoBehaviour {
             if (m_lastLevel)
             {
                 // After the final level progress is reset before loading, so play restarts.
-                Singleton<BoardProgressManager>.Instance.ResetProgress();
-                Singleton<BoardProgressManager>.Instance.LoadNextLevel(true, true);
+                BoardProgressManager.Instance.ResetProgress();
+                BoardProgressManager.Instance.LoadNextLevel(true, true);
             }
             else
             {
-                Singleton<BoardProgressManager>.Instance.LoadNextLevel(true, true);
+                BoardProgressManager.Instance.LoadNextLevel(true, true);
             }
         }
     }

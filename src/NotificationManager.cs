@@ -24,15 +24,15 @@ public class NotificationManager : Singleton<NotificationManager>
 
     private void OnEnable()
     {
-        if(Singleton<SaveGameManager>.Instance != null)
+        if(SaveGameManager.Instance != null)
         {
-            string savedBuildNumber = Singleton<SaveGameManager>.Instance.GetVersionNumber();
+            string savedBuildNumber = SaveGameManager.Instance.GetVersionNumber();
             string appVersionNumber = UnityEngine.Application.version;
             // A changed app version allows the permission popup to be shown again.
             if (savedBuildNumber != appVersionNumber)
             {
                 m_canShowNotificationSystemMessage = true;
-                Singleton<SaveGameManager>.Instance.SetVersionNumber(appVersionNumber);
+                SaveGameManager.Instance.SetVersionNumber(appVersionNumber);
             }
         }
     }
@@ -152,9 +152,9 @@ public class NotificationManager : Singleton<NotificationManager>
             // stacks duplicates.
             ClearAllNotifications();
 
-            if (GetHasEnabledNotifications() && Singleton<ClueHandler>.Instance != null)
+            if (GetHasEnabledNotifications() && ClueHandler.Instance != null)
             {
-                string clue = Singleton<ClueHandler>.Instance.GetCurrentWord();
+                string clue = ClueHandler.Instance.GetCurrentWord();
 
                 if (!string.IsNullOrEmpty(clue))
                 {
@@ -190,7 +190,7 @@ public class NotificationManager : Singleton<NotificationManager>
             if (CanAskForNotificationPermission())
             {
                 UnityEngine.Debug.Log("Can ask for notification permission");
-                Singleton<ScreenManager>.Instance.ShowPopupScreen(PopupType.EnableNotifications);
+                ScreenManager.Instance.ShowPopupScreen(PopupType.EnableNotifications);
             }
             else
             {

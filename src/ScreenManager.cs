@@ -35,7 +35,7 @@ public class ScreenManager : Singleton<ScreenManager>
 
     private void PlayButtonClick()
     {
-        Singleton<BoardProgressManager>.Instance.LoadNextLevel();
+        BoardProgressManager.Instance.LoadNextLevel();
     }
 
     public void ShowStartScreen()
@@ -79,7 +79,7 @@ public class ScreenManager : Singleton<ScreenManager>
         UIScreen shopScreen = GetScreen(ScreenTypes.ShopScreen);
         shopScreen.gameObject.SetActive(true);
         shopScreen.FadeScreenIn();
-        Singleton<AnalyticsInterface>.Instance.OnShopOpen();
+        AnalyticsInterface.Instance.OnShopOpen();
     }
 
     public void HideShopScreen()

@@ -89,7 +89,7 @@ public class UIScreen : MonoBehaviour, IxvoRa.IGameEventReceiver<MaterialEvents,
 		// The shop screen is the only one that does not request a banner.
 		if(m_screen != ScreenTypes.ShopScreen)
 		{
-			ZalviZo.Singleton<AdManager>.Instance.ShowBanner();
+			AdManager.Instance.ShowBanner();
 		}
 	}
 
